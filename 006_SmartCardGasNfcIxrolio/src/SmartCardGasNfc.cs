@@ -121,7 +121,7 @@ namespace SmartCardGasNfcIxrolio
                     byte[] ndefLength = new byte[2];
                     Array.Copy(readbinfndef.Data, 0, ndefLength, 0, 2);
                     int length = int.Parse(BitConverter.ToString(ndefLength).Replace("-", String.Empty), System.Globalization.NumberStyles.HexNumber);
-                    RespApdu readbinndef = reader.Exchange(new CmdApdu(0x00, 0xB0, 0x00, 0x00, (byte[])null, length));
+                    RespApdu readbinndef = reader.Exchange(new CmdApdu(0x00, 0xB0, 0x00, 0x00, (byte[])null, length + 2));
                     if (readbinndef.SW1SW2 != 36864)
                     {
                         throw new Exception("Error during \'readbinary ndef file\'");
