@@ -41,9 +41,8 @@ namespace QuavoTec.SelfHost
 
             
 
-            using (var server = new HttpSelfHostServer(config))
+            using (var server = OpenServer(config))
             {
-                server.OpenAsync().Wait();
 
                 Console.WriteLine("Service is running...");
                 Console.WriteLine("\n\nPress Enter to stop the service.");
@@ -55,6 +54,34 @@ namespace QuavoTec.SelfHost
                     Thread.Sleep(10);
             }
             
+        }
+
+        // Mono's WCF blocks one thread-pool thread for each of the MaxConcurrentRequests receives
+        // the host keeps pending, so the pool starts with more threads than that or requests wait
+        // until it has grown. Also, Mono's WCF channel listener sometimes hands the first accept back as null (a race in
+        // InternalChannelListenerBase.OnBeginAcceptChannel), which faults OpenAsync with a
+        // NullReferenceException; closing it frees the port, and a new server then opens normally.
+        private static HttpSelfHostServer OpenServer(HttpSelfHostConfiguration config)
+        {
+            int threads = config.MaxConcurrentRequests + 50, workerThreads, completionPortThreads;
+            ThreadPool.GetMaxThreads(out workerThreads, out completionPortThreads);
+            ThreadPool.SetMaxThreads(Math.Max(workerThreads, threads), completionPortThreads);
+            ThreadPool.GetMinThreads(out workerThreads, out completionPortThreads);
+            ThreadPool.SetMinThreads(Math.Max(workerThreads, threads), completionPortThreads);
+            for (int attempt = 1; ; attempt++)
+            {
+                var server = new HttpSelfHostServer(config);
+                try
+                {
+                    server.OpenAsync().Wait();
+                    return server;
+                }
+                catch (AggregateException ex) when (attempt < 10 && ex.InnerException is NullReferenceException)
+                {
+                    server.CloseAsync().Wait();
+                    server.Dispose();
+                }
+            }
         }
     }
 }
