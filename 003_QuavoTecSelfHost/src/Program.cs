@@ -58,9 +58,10 @@ namespace QuavoTec.SelfHost
 
         // Mono's WCF blocks one thread-pool thread for each of the MaxConcurrentRequests receives
         // the host keeps pending, so the pool starts with more threads than that or requests wait
-        // until it has grown. Also, Mono's WCF channel listener sometimes hands the first accept back as null (a race in
-        // InternalChannelListenerBase.OnBeginAcceptChannel), which faults OpenAsync with a
-        // NullReferenceException; closing it frees the port, and a new server then opens normally.
+        // until it has grown. Also, Mono's WCF channel listener sometimes hands the first accepted
+        // channel back as null (a race in InternalChannelListenerBase.OnBeginAcceptChannel), which
+        // faults OpenAsync with a NullReferenceException although the listener is open; the
+        // server then only needs to start accepting channels again.
         private static HttpSelfHostServer OpenServer(HttpSelfHostConfiguration config)
         {
             int threads = config.MaxConcurrentRequests + 50, workerThreads, completionPortThreads;
@@ -68,20 +69,17 @@ namespace QuavoTec.SelfHost
             ThreadPool.SetMaxThreads(Math.Max(workerThreads, threads), completionPortThreads);
             ThreadPool.GetMinThreads(out workerThreads, out completionPortThreads);
             ThreadPool.SetMinThreads(Math.Max(workerThreads, threads), completionPortThreads);
-            for (int attempt = 1; ; attempt++)
+            var server = new HttpSelfHostServer(config);
+            try
             {
-                var server = new HttpSelfHostServer(config);
-                try
-                {
-                    server.OpenAsync().Wait();
-                    return server;
-                }
-                catch (AggregateException ex) when (attempt < 10 && ex.InnerException is NullReferenceException)
-                {
-                    server.CloseAsync().Wait();
-                    server.Dispose();
-                }
+                server.OpenAsync().Wait();
             }
+            catch (AggregateException ex) when (ex.InnerException is NullReferenceException)
+            {
+                typeof(HttpSelfHostServer).GetMethod("BeginAcceptChannel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .Invoke(null, new object[] { server });
+            }
+            return server;
         }
     }
 }

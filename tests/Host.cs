@@ -1,0 +1,65 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using QuavoTec.SelfHost.Helpers;
+
+namespace Tests
+{
+    // Runs a start of the program (Startup.Publish, or the whole Program.RunHost) on its own thread
+    // until disposed, and talks to it over HTTPS (off xunit's synchronization context, which a
+    // blocking wait would otherwise hold up). Each port used needs its certificate (httpcfg).
+    public sealed class Host : IDisposable
+    {
+        public const int TestPort = 11299;
+        readonly Thread thread;
+        public Exception Error;
+
+        // The test port's certificate is self-signed.
+        public static HttpClient Client()
+        {
+            return new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = delegate { return true; } });
+        }
+
+        public Host(Action start)
+        {
+            CancellationTokenClass.CancelTokenSource = null;
+            thread = new Thread(() => { try { start(); } catch (Exception ex) { Error = ex; } }) { IsBackground = true };
+            thread.Start();
+            for (int i = 0; i < 300 && CancellationTokenClass.CancelTokenSource == null && thread.IsAlive; i++)
+                Thread.Sleep(100);
+        }
+
+        public bool Running
+        {
+            get { return thread.IsAlive && CancellationTokenClass.CancelTokenSource != null; }
+        }
+
+        public static Host Publish(int port = TestPort)
+        {
+            return new Host(() => QuavoTec.SelfHost.Startup.Publish(port));
+        }
+
+        public static string Get(string path, int port = TestPort)
+        {
+            using (var client = Client())
+                return Task.Run(() => client.GetStringAsync("https://localhost:" + port + "/api/" + path)).Result;
+        }
+
+        public static string Post(string path, string json, int port = TestPort)
+        {
+            using (var client = Client())
+                return Task.Run(async () => await (await client.PostAsync("https://localhost:" + port + "/api/" + path,
+                    new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync()).Result;
+        }
+
+        public void Dispose()
+        {
+            if (CancellationTokenClass.CancelTokenSource != null)
+                CancellationTokenClass.CancelTokenSource.Cancel();
+            thread.Join(10000);
+        }
+    }
+}
