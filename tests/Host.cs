@@ -8,6 +8,19 @@ using QuavoTec.SelfHost.Helpers;
 
 namespace Tests
 {
+    // Mono's self-host keeps the port after a server is disposed, so one host serves every test of
+    // the "Host" collection (which also holds the tests that set the device settings).
+    [Xunit.CollectionDefinition("Host")]
+    public sealed class HostServer : IDisposable, Xunit.ICollectionFixture<HostServer>
+    {
+        public readonly Host Host = Host.Publish();
+
+        public void Dispose()
+        {
+            Host.Dispose();
+        }
+    }
+
     // Runs a start of the program (Startup.Publish, or the whole Program.RunHost) on its own thread
     // until disposed, and talks to it over HTTPS (off xunit's synchronization context, which a
     // blocking wait would otherwise hold up). Each port used needs its certificate (httpcfg).

@@ -10,25 +10,12 @@ using Xunit;
 namespace Tests
 {
     // The Service and Pki routes through the real host (Startup.Publish over HTTPS).
-    // Mono's self-host keeps the port after a server is disposed, so one host serves every test.
-    public class HostTests : IClassFixture<HostTests.Server>
+    [Collection("Host")]
+    public class HostTests
     {
-        public sealed class Server : IDisposable
+        public HostTests(HostServer server)
         {
-            public readonly Host Host = Host.Publish();
-
-            public void Dispose()
-            {
-                Host.Dispose();
-            }
-        }
-
-        readonly Host host;
-
-        public HostTests(Server server)
-        {
-            host = server.Host;
-            Assert.True(host.Running, "host: " + host.Error);
+            Assert.True(server.Host.Running, "host: " + server.Host.Error);
         }
 
         const string Pki = "/tmp/quavotec-pki/";

@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Host")]
     public class NorlabexTests
     {
         readonly KFPrepayment kf = new KFPrepayment();

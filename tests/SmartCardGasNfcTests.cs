@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     // 006 over the PC/SC stand-in: readers are files in the folder PCSC_READERS_DIR names.
-    [Collection("Readers")]
+    [Collection("Host")]
     public class SmartCardGasNfcTests : IDisposable
     {
         const string Tag = "AID=D2760000850101\nCC=000F20003B00340406E10408000000\nNDEF=0000\n";
