@@ -20,10 +20,10 @@ namespace QuavoTec.SelfHost
         const string AccessControlAllowMethods = "Access-Control-Allow-Methods";
         const string AccessControlAllowHeaders = "Access-Control-Allow-Headers";
 
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             if (!request.Headers.Contains(Origin))
-                return base.SendAsync(request, cancellationToken);
+                return await base.SendAsync(request, cancellationToken);
 
             string origin = request.Headers.GetValues(Origin).First();
             if (request.Method == HttpMethod.Options)
@@ -34,13 +34,11 @@ namespace QuavoTec.SelfHost
                     response.Headers.Add(AccessControlAllowMethods, request.Headers.GetValues(AccessControlRequestMethod).First());
                 if (request.Headers.Contains(AccessControlRequestHeaders))
                     response.Headers.Add(AccessControlAllowHeaders, string.Join(", ", request.Headers.GetValues(AccessControlRequestHeaders)));
-                return Task.FromResult(response);
+                return response;
             }
-            return base.SendAsync(request, cancellationToken).ContinueWith(t =>
-            {
-                t.Result.Headers.Add(AccessControlAllowOrigin, origin);
-                return t.Result;
-            });
+            var reply = await base.SendAsync(request, cancellationToken);
+            reply.Headers.Add(AccessControlAllowOrigin, origin);
+            return reply;
         }
     }
 }
