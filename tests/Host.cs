@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using QuavoTec.SelfHost.Helpers;
 
 namespace Tests
@@ -61,11 +62,12 @@ namespace Tests
                 return Task.Run(() => client.GetStringAsync("https://localhost:" + port + "/api/" + path)).Result;
         }
 
-        public static string Post(string path, string json, int port = TestPort)
+        public static JObject Post(string path, object body, int port = TestPort)
         {
+            var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
             using (var client = Client())
-                return Task.Run(async () => await (await client.PostAsync("https://localhost:" + port + "/api/" + path,
-                    new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync()).Result;
+                return JObject.Parse(Task.Run(async () => await (await client.PostAsync("https://localhost:" + port + "/api/" + path, content))
+                    .Content.ReadAsStringAsync()).Result);
         }
 
         public void Dispose()

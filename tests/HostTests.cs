@@ -24,11 +24,6 @@ namespace Tests
             return string.Concat(File.ReadAllLines(Pki + pemFile).Where(l => !l.StartsWith("-----")));
         }
 
-        static JObject PostJson(string path, object body)
-        {
-            return JObject.Parse(Host.Post(path, JObject.FromObject(body).ToString()));
-        }
-
         [Fact]
         public void Service_routes_answer_and_EnableLog_turns_the_operation_log_on_and_off()
         {
@@ -70,22 +65,22 @@ namespace Tests
         {
             string serial = File.ReadAllText(Pki + "ca.srl").Trim();
             Assert.Equal("0", Host.Get("Pki/Version"));
-            Func<string, int, JObject> sign = (data, include) => PostJson("Pki/SignDataEx", new { InputData = data, CerIssuer = "CN=QuavoTec Test CA",
+            Func<string, int, JObject> sign = (data, include) => Host.Post("Pki/SignDataEx", new { InputData = data, CerIssuer = "CN=QuavoTec Test CA",
                 CerSerial = serial, CerSelect = 1, CerInclude = include, HashOid = "1.2.840.113549.1.1.11", Detached = 1 });
             JObject signed = sign("hello world", 2);
             Assert.Equal(0, (int)signed["result"]);
             string cms = (string)signed["resultData"];
             Assert.NotEqual(cms, (string)sign("other data", 2)["resultData"]);
-            Assert.Equal("CN=QuavoTec Test CA", (string)PostJson("Pki/GetCMSIssuer", new { CmsSignature = cms })["resultData"]);
-            Assert.Equal("sha256", (string)PostJson("Pki/GetCMSAlgorithmName", new { CmsSignature = cms })["resultData"]);
-            Assert.Equal("2.16.840.1.101.3.4.2.1", (string)PostJson("Pki/GetCMSAlgorithmOID", new { CmsSignature = cms })["resultData"]);
-            Assert.Equal(serial, (string)PostJson("Pki/GetCMSSerNum", new { CmsSignature = cms })["resultData"], ignoreCase: true);
+            Assert.Equal("CN=QuavoTec Test CA", (string)Host.Post("Pki/GetCMSIssuer", new { CmsSignature = cms })["resultData"]);
+            Assert.Equal("sha256", (string)Host.Post("Pki/GetCMSAlgorithmName", new { CmsSignature = cms })["resultData"]);
+            Assert.Equal("2.16.840.1.101.3.4.2.1", (string)Host.Post("Pki/GetCMSAlgorithmOID", new { CmsSignature = cms })["resultData"]);
+            Assert.Equal(serial, (string)Host.Post("Pki/GetCMSSerNum", new { CmsSignature = cms })["resultData"], ignoreCase: true);
 
             // Mono reads a certificate from PEM text, not from bare base64: the X509 header keeps it whole.
             Func<string, string> pem = file => "-----BEGIN X509 CERTIFICATE-----\n" + Base64(file) + "\n-----END X509 CERTIFICATE-----";
-            Assert.Equal("verified", (string)PostJson("Pki/VerifyDataBySignerCer", new { InputData = "", CmsSignature = cms, SignerCer = pem("signer.pem") })["resultData"]);
+            Assert.Equal("verified", (string)Host.Post("Pki/VerifyDataBySignerCer", new { InputData = "", CmsSignature = cms, SignerCer = pem("signer.pem") })["resultData"]);
             string bare = (string)sign("hello world", 0)["resultData"];
-            JObject wrong = PostJson("Pki/VerifyDataBySignerCer", new { InputData = "", CmsSignature = bare, SignerCer = pem("ca.pem") });
+            JObject wrong = Host.Post("Pki/VerifyDataBySignerCer", new { InputData = "", CmsSignature = bare, SignerCer = pem("ca.pem") });
             Assert.Equal("not verified", (string)wrong["resultData"]);
             Assert.Equal(-1, (int)wrong["result"]);
         }
@@ -93,10 +88,10 @@ namespace Tests
         [Fact]
         public void Pki_errors_are_caught_and_reported_with_their_message()
         {
-            JObject bad = PostJson("Pki/GetCMSIssuer", new { CmsSignature = "not base64!" });
+            JObject bad = Host.Post("Pki/GetCMSIssuer", new { CmsSignature = "not base64!" });
             Assert.Equal(-1, (int)bad["result"]);
             Assert.Contains("Base-64", (string)bad["exceptionMessage"]);
-            JObject notHttp = PostJson("Pki/GetCertificateByDirectory", new { CerDirectory = "file:///etc/passwd" });
+            JObject notHttp = Host.Post("Pki/GetCertificateByDirectory", new { CerDirectory = "file:///etc/passwd" });
             Assert.Equal(-1, (int)notHttp["result"]);
             Assert.StartsWith("Certificate directory must be an absolute http or https address.", (string)notHttp["exceptionMessage"]);
         }
@@ -105,19 +100,19 @@ namespace Tests
         public void Pki_checks_certificates()
         {
             string signer = Base64("signer.pem"), ca = Base64("ca.pem");
-            Func<DateTime, string> validAt = date => (string)PostJson("Pki/CheckCerValidity", new { Certificate = signer, ValDate = date })["resultData"];
+            Func<DateTime, string> validAt = date => (string)Host.Post("Pki/CheckCerValidity", new { Certificate = signer, ValDate = date })["resultData"];
             Assert.Equal("True", validAt(DateTime.Now.AddDays(1)));
             Assert.Equal("False", validAt(DateTime.Now.AddYears(2)));
-            Assert.Equal("True", (string)PostJson("Pki/CheckCerAuthority", new { EndCer = signer, AuthCer = ca })["resultData"]);
-            Assert.Equal("False", (string)PostJson("Pki/CheckCerAuthority", new { EndCer = ca, AuthCer = signer })["resultData"]);
+            Assert.Equal("True", (string)Host.Post("Pki/CheckCerAuthority", new { EndCer = signer, AuthCer = ca })["resultData"]);
+            Assert.Equal("False", (string)Host.Post("Pki/CheckCerAuthority", new { EndCer = ca, AuthCer = signer })["resultData"]);
             // The test CA is not trusted, so the chain does not build.
-            Assert.Equal("False", (string)PostJson("Pki/VerifyCertificate", new { Certificate = signer })["resultData"]);
-            JObject encrypted = PostJson("Pki/EncryptData", new { InputData = "secret", RecipientCert = signer });
+            Assert.Equal("False", (string)Host.Post("Pki/VerifyCertificate", new { Certificate = signer })["resultData"]);
+            JObject encrypted = Host.Post("Pki/EncryptData", new { InputData = "secret", RecipientCert = signer });
             Assert.Equal(0, (int)encrypted["result"]);
             var cms = new System.Security.Cryptography.Pkcs.EnvelopedCms();
             cms.Decode(Convert.FromBase64String((string)encrypted["resultData"]));
             Assert.Equal("CN=QuavoTec Test CA", ((System.Security.Cryptography.Xml.X509IssuerSerial)cms.RecipientInfos[0].RecipientIdentifier.Value).IssuerName);
-            Assert.Equal("a\u0000b\u0000\n\u0000", (string)PostJson("Pki/ConvBlock4", new { Block4 = "ab\r\n" })["resultData"]);
+            Assert.Equal("a\u0000b\u0000\n\u0000", (string)Host.Post("Pki/ConvBlock4", new { Block4 = "ab\r\n" })["resultData"]);
         }
 
         [Fact]
@@ -134,7 +129,7 @@ namespace Tests
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 }, null);
-                Assert.Equal(File.ReadAllText(Pki + "signer.pem"), (string)PostJson("Pki/GetCertificateByDirectory", new { CerDirectory = "http://127.0.0.1:18081/signer.pem" })["resultData"]);
+                Assert.Equal(File.ReadAllText(Pki + "signer.pem"), (string)Host.Post("Pki/GetCertificateByDirectory", new { CerDirectory = "http://127.0.0.1:18081/signer.pem" })["resultData"]);
             }
         }
     }

@@ -40,11 +40,6 @@ namespace Tests
             return JObject.Parse(Host.Get(path));
         }
 
-        static JObject Post(string path, object body)
-        {
-            return JObject.Parse(Host.Post(path, JObject.FromObject(body).ToString()));
-        }
-
         [Fact]
         public void SmartCardGas_lists_valid_cards_reads_and_writes_by_reader_serial_number_and_copy()
         {
@@ -56,13 +51,13 @@ namespace Tests
             Assert.Equal(new[] { "A", "E" }, Get("SmartCardGas/GetCardList")["cardList"].ToObject<string[]>());
             Assert.Equal("0A", (string)Get("SmartCardGas/GetSerialNumber")["serialNumber"]);
             Assert.Equal(new[] { "05" }, Get("SmartCardGas/ReadFromCard?ReaderName=E")["files"].ToObject<string[]>());
-            Assert.Equal(0, (int)Post("SmartCardGas/WriteToCardWithSerialNumber", new { SerialNumber = "0E", Files = new[] { "AA", "BB" } })["result"]);
+            Assert.Equal(0, (int)Host.Post("SmartCardGas/WriteToCardWithSerialNumber", new { SerialNumber = "0E", Files = new[] { "AA", "BB" } })["result"]);
             Assert.Equal("SERIAL=0E\nFILE=AA\nFILE=BB\n", Card("gas/E"));
-            Assert.Equal(0, (int)Post("SmartCardGas/WriteToCardWithSerialNumber", new { ReaderName = "A", SerialNumber = "0A", Files = new[] { "11" } })["result"]);
+            Assert.Equal(0, (int)Host.Post("SmartCardGas/WriteToCardWithSerialNumber", new { ReaderName = "A", SerialNumber = "0A", Files = new[] { "11" } })["result"]);
             Assert.Equal("SERIAL=0A\nFILE=11\n", Card("gas/A"));
-            Assert.Equal(0, (int)Post("SmartCardGas/WriteToCardCopyCard", new { Files = new[] { "CC" }, CopyCard = true })["result"]);
+            Assert.Equal(0, (int)Host.Post("SmartCardGas/WriteToCardCopyCard", new { Files = new[] { "CC" }, CopyCard = true })["result"]);
             Assert.Equal("SERIAL=0A\nFILE=CC\nCOPYCARD=True\n", Card("gas/A"));
-            JObject noMatch = Post("SmartCardGas/WriteToCardWithSerialNumber", new { SerialNumber = "FF", Files = new[] { "AA" } });
+            JObject noMatch = Host.Post("SmartCardGas/WriteToCardWithSerialNumber", new { SerialNumber = "FF", Files = new[] { "AA" } });
             Assert.Equal("1", (string)noMatch["exceptionCode"]);
         }
 
@@ -73,7 +68,7 @@ namespace Tests
             Card("nfc/Empty", "");
             Assert.Equal(new[] { "Tag reader" }, Get("SmartCardGasNfc/GetCardList")["cardList"].ToObject<string[]>());
             Assert.Equal("04A1B2C3D4E5F6", (string)Get("SmartCardGasNfc/GetSerialNumber")["serialNumber"]);
-            Assert.Equal(0, (int)Post("SmartCardGasNfc/WriteToCardWithSerialNumber", new { SerialNumber = "04A1B2C3D4E5F6", Files = new[] { "0A0B", "0C0D0E" } })["result"]);
+            Assert.Equal(0, (int)Host.Post("SmartCardGasNfc/WriteToCardWithSerialNumber", new { SerialNumber = "04A1B2C3D4E5F6", Files = new[] { "0A0B", "0C0D0E" } })["result"]);
             Assert.Equal(new[] { "0A0B", "0C0D0E" }, Get("SmartCardGasNfc/ReadFromCard")["files"].ToObject<string[]>());
         }
 
@@ -82,17 +77,17 @@ namespace Tests
         {
             Card("star.xml", "<Card><Credit>10</Credit></Card>");
             Card("gas/A", "SERIAL=0A\nFILE=0102\n");
-            Assert.Equal(0, (int)Post("Star/SetCardReaderPort", new { Icomport = 3 })["result"]);
+            Assert.Equal(0, (int)Host.Post("Star/SetCardReaderPort", new { Icomport = 3 })["result"]);
             var list = Get("SmartCard/GetCardList?CardGroups=1&CardGroups=2")["resultData"].Select(c => (int)c["cardType"] + ":" + (string)c["name"]).ToArray();
             Assert.Contains("1:Star", list);
             Assert.Contains("3:A", list);
             Assert.Equal("0A", (string)Get("SmartCard/GetSerialNumber?CardType=3")["resultData"]);
             Assert.Equal("0102", (string)Get("SmartCard/ReadFromCard?CardType=3")["resultData"]);
-            Assert.Equal(0, (int)Post("SmartCard/WriteToCard", new { CardType = 1, Data = "<Card><Credit>25</Credit></Card>" })["result"]);
+            Assert.Equal(0, (int)Host.Post("SmartCard/WriteToCard", new { CardType = 1, Data = "<Card><Credit>25</Credit></Card>" })["result"]);
             Assert.Equal("<Card><Credit>25</Credit></Card>", (string)Get("SmartCard/ReadFromCard?CardType=1")["resultData"]);
 
             Assert.Equal("2", (string)Get("SmartCard/GetSerialNumber?CardType=1")["exceptionCode"]);
-            Assert.Equal("5", (string)Post("SmartCard/WriteToCard", new { CardType = 3 })["exceptionCode"]);
+            Assert.Equal("5", (string)Host.Post("SmartCard/WriteToCard", new { CardType = 3 })["exceptionCode"]);
             JObject noReader = Get("SmartCard/GetSerialNumber?CardType=4");
             Assert.Equal("1", (string)noReader["exceptionCode"]);
             Assert.Equal("Reader not found", (string)noReader["exceptionMessage"]);
@@ -105,7 +100,7 @@ namespace Tests
         {
             File.WriteAllBytes(Path.Combine(dir, "mwic.bin"), Enumerable.Repeat((byte)0xFF, 1024).ToArray());
             string data = string.Concat(Enumerable.Range(0, 1016).Select(i => (i & 0xFF).ToString("X2")));
-            Assert.Equal(0, (int)Post("JaldeZo/WriteToCard", new { Data = data })["result"]);
+            Assert.Equal(0, (int)Host.Post("JaldeZo/WriteToCard", new { Data = data })["result"]);
             Assert.Equal("FFFFFFFF" + data, ((string)Get("JaldeZo/ReadFromCard")["resultData"]).Substring(0, 8 + 2032));
         }
     }
