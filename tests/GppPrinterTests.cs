@@ -11,7 +11,6 @@ using Xunit;
 namespace Tests
 {
     // 004 on the default CUPS printer (cups-pdf, which writes ~/PDF) and, for previews, under Xvfb.
-    [Collection("Printer")]
     public class GppPrinterTests
     {
         static GppReceipt Receipt(int isForPrint)
@@ -26,11 +25,11 @@ namespace Tests
         }
 
         // Prints and returns the text of the PDF that cups-pdf made of the job.
-        static string PrintToPdf(GppReceipt receipt)
+        internal static string PrintToPdf(Action print)
         {
             string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             var before = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
-            Assert.Equal("", new GppPrinterClass(receipt).Print());
+            print();
             for (int i = 0; i < 120; i++)
             {
                 Thread.Sleep(500);
@@ -48,7 +47,7 @@ namespace Tests
         [Fact]
         public void Print_with_IsForPrint_1_prints_the_receipt_on_the_default_printer()
         {
-            string text = PrintToPdf(Receipt(1));
+            string text = PrintToPdf(() => Assert.Equal("", new GppPrinterClass(Receipt(1)).Print()));
             foreach (string s in new[] { "12.34 AZN", "0.50 AZN", "12.84 AZN", "Aliyev Rashad", "INV-555", "KXM-9", "Ödənişin təyinatı:" })
                 Assert.Contains(s, text);
         }
@@ -59,7 +58,7 @@ namespace Tests
             var receipt = Receipt(1);
             receipt.CancelReceiptNo = "C1";
             receipt.CancelDate = "19.12.26";
-            string text = PrintToPdf(receipt);
+            string text = PrintToPdf(() => Assert.Equal("", new GppPrinterClass(receipt).Print()));
             foreach (string s in new[] { "R4711", "19.12.26", "Ləğv tarixi:", "12.34 AZN" })
                 Assert.Contains(s, text);
             Assert.DoesNotContain("Ödənişin təyinatı:", text);
@@ -68,20 +67,7 @@ namespace Tests
         [Fact]
         public void Print_with_another_IsForPrint_shows_the_printer_name_then_the_preview()
         {
-            var shown = new List<string>();
-            var closer = new System.Windows.Forms.Timer { Interval = 700 };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (f.GetType().Name == "PrintingDialog") continue; // Mono's page-progress box
-                    shown.Add(f.GetType().Name);
-                    f.Close();
-                }
-            };
-            closer.Start();
-            new GppPrinterClass(Receipt(0)).Print();
-            closer.Stop();
+            var shown = Dialogs.Answer(() => new GppPrinterClass(Receipt(0)).Print(), f => f.Close());
             Assert.Equal(new[] { "MessageBoxForm", "PrintPreviewDialog" }, shown);
         }
     }

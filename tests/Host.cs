@@ -7,6 +7,9 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using QuavoTec.SelfHost.Helpers;
 
+// The tests share the registry settings, the printer and the ports, so they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     // Mono's self-host keeps the port after a server is disposed, so one host serves every test of
