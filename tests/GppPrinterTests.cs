@@ -13,7 +13,7 @@ namespace Tests
     // 004 on the default CUPS printer (cups-pdf, which writes ~/PDF) and, for previews, under Xvfb.
     public class GppPrinterTests
     {
-        static GppReceipt Receipt(int isForPrint)
+        internal static GppReceipt Receipt(int isForPrint)
         {
             return new GppReceipt
             {

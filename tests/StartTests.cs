@@ -28,8 +28,8 @@ namespace Tests
             Directory.Delete(desktop, true);
         }
 
-        // Starts the program, waits until it answers on one of the ports, and returns that port.
-        int StartAndFindPort(params int[] ports)
+        // Starts the program as a user starts it, runs the test on it, and ends it.
+        void Run(Action<Process> test)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QuavoTec.Microservice.exe");
             var info = new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -39,14 +39,7 @@ namespace Tests
             {
                 try
                 {
-                    for (int i = 0; i < 60; i++, System.Threading.Thread.Sleep(500))
-                        foreach (int port in ports)
-                            try
-                            {
-                                if (Host.Get("Service/Test", port).Contains("Servis")) return port;
-                            }
-                            catch (AggregateException) { }
-                    return -1;
+                    test(program);
                 }
                 finally
                 {
@@ -54,6 +47,26 @@ namespace Tests
                     program.WaitForExit();
                 }
             }
+        }
+
+        // Waits until the started program answers on one of the ports, and returns that port.
+        static int FindPort(params int[] ports)
+        {
+            for (int i = 0; i < 60; i++, System.Threading.Thread.Sleep(500))
+                foreach (int port in ports)
+                    try
+                    {
+                        if (Host.Get("Service/Test", port).Contains("Servis")) return port;
+                    }
+                    catch (AggregateException) { }
+            return -1;
+        }
+
+        int StartAndFindPort(params int[] ports)
+        {
+            int found = -1;
+            Run(program => found = FindPort(ports));
+            return found;
         }
 
         [Fact]
@@ -86,6 +99,47 @@ namespace Tests
             {
                 busy.Stop();
             }
+        }
+
+        [Fact]
+        public void With_all_three_default_ports_taken_the_error_box_names_them()
+        {
+            var busy = new[] { 11234, 11235, 11236 }.Select(p => new TcpListener(System.Net.IPAddress.Any, p)).ToList();
+            busy.ForEach(l => l.Start());
+            try
+            {
+                Run(program =>
+                {
+                    // The message is written to the error output as its box opens; the box keeps the program open.
+                    var error = System.Threading.Tasks.Task.Run(() => program.StandardError.ReadLine());
+                    Assert.True(error.Wait(30000));
+                    Assert.Contains("11234, 11235, 11236", error.Result);
+                    Assert.False(program.HasExited);
+                });
+            }
+            finally
+            {
+                busy.ForEach(l => l.Stop());
+            }
+        }
+
+        // Printing from the host needs the program's own process: inside the test runner it hangs.
+        [Fact]
+        public void Printer_and_Pki_PrintReceipt_print_on_the_default_printer()
+        {
+            Run(program =>
+            {
+                Assert.Equal(11234, FindPort(11234));
+                foreach (string route in new[] { "Printer", "Pki" })
+                {
+                    var receipt = GppPrinterTests.Receipt(1);
+                    receipt.FullName = "Payer " + route;
+                    receipt.PayedAmount = route.Length + ".25";
+                    string text = GppPrinterTests.PrintToPdf(() => Assert.Equal(0, (int)Host.Post(route + "/PrintReceipt", receipt, 11234)["result"]));
+                    Assert.Contains("Payer " + route, text);
+                    Assert.Contains(route.Length + ".25 AZN", text);
+                }
+            });
         }
     }
 }
