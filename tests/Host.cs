@@ -19,6 +19,17 @@ namespace Tests
     {
         public readonly Host Host = Host.Publish();
 
+        // Mono's thread pool grows only slowly past the receives the host keeps pending, so until it
+        // has, a request (whose TLS handshake needs pool threads on both ends here) can take minutes.
+        public HostServer()
+        {
+            using (var client = Host.Client())
+            {
+                client.Timeout = TimeSpan.FromMinutes(10);
+                Task.Run(() => client.GetStringAsync("https://localhost:" + Host.TestPort + "/api/Service/Test")).Wait();
+            }
+        }
+
         public void Dispose()
         {
             Host.Dispose();

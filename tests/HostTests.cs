@@ -132,5 +132,19 @@ namespace Tests
                 Assert.Equal(File.ReadAllText(Pki + "signer.pem"), (string)Host.Post("Pki/GetCertificateByDirectory", new { CerDirectory = "http://127.0.0.1:18081/signer.pem" })["resultData"]);
             }
         }
+
+        // slapd of tests/ldap/setup holds the signer under cn=certificates.
+        [Fact]
+        public void GetCertificateEx_finds_the_certificate_in_LDAP_by_issuer_and_serial()
+        {
+            Func<string, string, string, JObject> find = (serial, user, password) => Host.Post("Pki/GetCertificateEx", new { LdapServer = "localhost",
+                LdapPort = "3890", LdapCertSearchDN = "cn=certificates", LdapUser = user, LdapPassword = password, CerIssuer = "CN=QuavoTec Test CA", CerSerial = serial });
+            string signerSerial = File.ReadAllText(Pki + "ca.srl").Trim();
+            Assert.Equal(Base64("signer.pem"), (string)find(signerSerial, "null", "null")["resultData"]);
+            Assert.Equal("", (string)find("01", "cn=admin,cn=certificates", "secret")["resultData"]);
+            JObject refused = find(signerSerial, "cn=admin,cn=certificates", "wrong");
+            Assert.Equal(-1, (int)refused["result"]);
+            Assert.Equal("Invalid Credentials", (string)refused["exceptionMessage"]);
+        }
     }
 }
