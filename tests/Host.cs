@@ -23,11 +23,7 @@ namespace Tests
         // has, a request (whose TLS handshake needs pool threads on both ends here) can take minutes.
         public HostServer()
         {
-            using (var client = Host.Client())
-            {
-                client.Timeout = TimeSpan.FromMinutes(10);
-                Task.Run(() => client.GetStringAsync("https://localhost:" + Host.TestPort + "/api/Service/Test")).Wait();
-            }
+            Host.Get("Service/Test", Host.TestPort, TimeSpan.FromMinutes(10));
         }
 
         public void Dispose()
@@ -70,10 +66,14 @@ namespace Tests
             return new Host(() => QuavoTec.SelfHost.Startup.Publish(port));
         }
 
-        public static string Get(string path, int port = TestPort)
+        public static string Get(string path, int port = TestPort, TimeSpan? timeout = null)
         {
             using (var client = Client())
+            {
+                if (timeout != null)
+                    client.Timeout = timeout.Value;
                 return Task.Run(() => client.GetStringAsync("https://localhost:" + port + "/api/" + path)).Result;
+            }
         }
 
         public static JObject Post(string path, object body, int port = TestPort)
