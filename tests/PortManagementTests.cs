@@ -136,13 +136,21 @@ namespace Tests
                 {
                     var grid = (DataGridView)Find(f, "grid");
                     Assert.Equal(Accounts, grid.Rows.Cast<DataGridViewRow>().Select(r => ((SystemUser)r.DataBoundItem).Name));
+                    // Ticks a box as a click does: the cell becomes current and is edited through the grid.
+                    Action<DataGridViewRow, string> tick = (row, column) =>
+                    {
+                        grid.CurrentCell = row.Cells[column];
+                        Assert.True(grid.BeginEdit(false));
+                        ((IDataGridViewEditingCell)grid.CurrentCell).EditingCellFormattedValue = true;
+                        Assert.True(grid.EndEdit());
+                    };
                     foreach (DataGridViewRow row in grid.Rows)
                     {
                         string name = ((SystemUser)row.DataBoundItem).Name;
                         if (name == "daemon" || name == "bin")
                         {
-                            row.Cells["Checked"].Value = true;
-                            row.Cells[name == "daemon" ? "IsNewBankPaymentUser" : "IsOldSecureUser"].Value = true;
+                            tick(row, "Checked");
+                            tick(row, name == "daemon" ? "IsNewBankPaymentUser" : "IsOldSecureUser");
                         }
                     }
                     ((Button)Find(f, "btnOk")).PerformClick();

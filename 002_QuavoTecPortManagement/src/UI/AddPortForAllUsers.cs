@@ -6,6 +6,7 @@
 using QuavoTec.PortManagement.TableModel;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace QuavoTec.PortManagement.UI
@@ -19,7 +20,8 @@ namespace QuavoTec.PortManagement.UI
             InitializeComponent();
             Helpers.SetGridDesign(this.grid);
             this.users = BLL.UsersPorts.GetUsersWithoutPort();
-            this.grid.DataSource = this.users;
+            // Mono's grid makes every column of a plain list read-only; a BindingList over it can be edited.
+            this.grid.DataSource = new BindingList<SystemUser>(this.users);
         }
 
         // The columns are made again whenever the grid binds, so they are set up after each binding.
