@@ -92,7 +92,7 @@ namespace Tests
             char[] hex = Enumerable.Repeat('F', 2048).ToArray();
             Action<int, string> put = (offset, value) => value.CopyTo(0, hex, offset, value.Length);
             put(0, "92231091" + header);
-            put(14, Util.reverseStr("00000000660011001234"));
+            put(14, Util.strToHexStr(Util.reverseStr(Util.hexStrToStr("00000000660011001234"))));
             put(34, Util.strToHexStr(Util.reverseStr(Util.hexStrToStr("00000000001122334455"))));
             put(54, "0100"); put(58, "000000001388"); put(70, "0100"); put(74, "0064"); put(78, "261218");
             put(84, Util.strToHexStr(Util.reverseStr(Util.hexStrToStr("00000000000000000007"))));
@@ -113,7 +113,7 @@ namespace Tests
         public void decryptSmartCardReturnData_gives_back_the_fields_of_the_card()
         {
             XElement card = XElement.Parse(kf.decryptSmartCardReturnData(Meter, Sgc, 1, 2, 255, 7, CardImage(Meter, "F0AC66")).Substring(38));
-            Assert.Equal(Util.strToHexStr("00000000660011001234"), card.Element("block1").Element("meterID").Value);
+            Assert.Equal("00000000660011001234", card.Element("block1").Element("meterID").Value);
             Assert.Equal("00000000001122334455", card.Element("block1").Element("customerID").Value);
             Assert.Equal("100", card.Element("block1").Element("lastRechargeAmount").Value);
             Assert.Equal("11111111111111111111,22222222222222222222", card.Element("block3").Element("token").Value);

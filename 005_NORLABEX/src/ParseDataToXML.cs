@@ -223,7 +223,7 @@ namespace NORLABEX
                 "</version>";
             //meterID[9 - 17]
             String meterID = "<meterID>" +
-                Util.strToHexStr(Util.reverseStr(data_decrypted.Substring(14, 20))) +
+                Util.strToHexStr(Util.reverseStr(Util.hexStrToStr(data_decrypted.Substring(14, 20)))) +
                 "</meterID>";
             //customerID[18 - 26]
             String customerID = "<customerID>" +
