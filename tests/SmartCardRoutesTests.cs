@@ -78,9 +78,10 @@ namespace Tests
             Card("star.xml", "<Card><Credit>10</Credit></Card>");
             Card("gas/A", "SERIAL=0A\nFILE=0102\n");
             Assert.Equal(0, (int)Host.Post("Star/SetCardReaderPort", new { Icomport = 3 })["result"]);
-            var list = Get("SmartCard/GetCardList?CardGroups=1&CardGroups=2")["resultData"].Select(c => (int)c["cardType"] + ":" + (string)c["name"]).ToArray();
-            Assert.Contains("1:Star", list);
-            Assert.Contains("3:A", list);
+            Func<string[]> list = () => Get("SmartCard/GetCardList?CardGroups=1&CardGroups=2")["resultData"].Select(c => (int)c["cardType"] + ":" + (string)c["name"]).ToArray();
+            Assert.Equal(new[] { "1:Star", "3:A" }, list());
+            Card("mwic.bin", "");
+            Assert.Equal(new[] { "1:Star", "2:JaldeZo", "3:A" }, list());
             Assert.Equal("0A", (string)Get("SmartCard/GetSerialNumber?CardType=3")["resultData"]);
             Assert.Equal("0102", (string)Get("SmartCard/ReadFromCard?CardType=3")["resultData"]);
             Assert.Equal(0, (int)Host.Post("SmartCard/WriteToCard", new { CardType = 1, Data = "<Card><Credit>25</Credit></Card>" })["result"]);

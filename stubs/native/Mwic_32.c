@@ -2,12 +2,15 @@
  * Stand-in for the native Mwic_32.dll of the SLE4428 memory-card reader (NORLABEX.Mwic_32). No
  * reader is attached here: the card is a 1024-byte image kept in the file named by the environment
  * variable MWIC_CARD_FILE. ic_usbinit fails (-1) when that file does not exist; a new card image
- * is read as 0xFF past the end of the file. Only the entry points NORLABEX calls are here; they
+ * is read as 0xFF past the end of the file. Reading a present card takes the time a reader takes,
+ * 0.1 ms a byte (about 100 ms for the whole card), which QuavoTec.SelfHost's SmartCard/GetCardList
+ * counts on to tell a card from none. Only the entry points NORLABEX calls are here; they
  * return 0 on success and a negative value on failure, as the reader's library does.
  */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 #define CARD_SIZE 1024
 
@@ -41,6 +44,7 @@ short ic_exit(int icdev)
 short srd_4428(int icdev, short offset, short length, unsigned char *data)
 {
     if (icdev <= 0 || load() != 0 || offset < 0 || length < 0 || offset + length > CARD_SIZE) return -1;
+    usleep(length * 100);
     memcpy(data, card + offset, length);
     return 0;
 }
