@@ -76,9 +76,10 @@ namespace Tests
             }
         }
 
+        // A null body posts an empty one.
         public static JObject Post(string path, object body, int port = TestPort)
         {
-            var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
+            var content = new StringContent(body == null ? "" : JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
             using (var client = Client())
                 return JObject.Parse(Task.Run(async () => await (await client.PostAsync("https://localhost:" + port + "/api/" + path, content))
                     .Content.ReadAsStringAsync()).Result);

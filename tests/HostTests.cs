@@ -65,8 +65,9 @@ namespace Tests
         {
             string serial = File.ReadAllText(Pki + "ca.srl").Trim();
             Assert.Equal("0", Host.Get("Pki/Version"));
-            Func<string, int, JObject> sign = (data, include) => Host.Post("Pki/SignDataEx", new { InputData = data, CerIssuer = "CN=QuavoTec Test CA",
-                CerSerial = serial, CerSelect = 1, CerInclude = include, HashOid = "1.2.840.113549.1.1.11", Detached = 1 });
+            Func<string, int, int, JObject> signAs = (data, include, detached) => Host.Post("Pki/SignDataEx", new { InputData = data, CerIssuer = "CN=QuavoTec Test CA",
+                CerSerial = serial, CerSelect = 1, CerInclude = include, HashOid = "1.2.840.113549.1.1.11", Detached = detached });
+            Func<string, int, JObject> sign = (data, include) => signAs(data, include, 0);
             JObject signed = sign("hello world", 2);
             Assert.Equal(0, (int)signed["result"]);
             string cms = (string)signed["resultData"];
@@ -83,6 +84,14 @@ namespace Tests
             JObject wrong = Host.Post("Pki/VerifyDataBySignerCer", new { InputData = "", CmsSignature = bare, SignerCer = pem("ca.pem") });
             Assert.Equal("not verified", (string)wrong["resultData"]);
             Assert.Equal(-1, (int)wrong["result"]);
+            // Detached = 1: the signature leaves the data out, and is verified with it.
+            string detachedCms = (string)signAs("hello world", 2, 1)["resultData"];
+            var decoded = new System.Security.Cryptography.Pkcs.SignedCms();
+            decoded.Decode(Convert.FromBase64String(detachedCms));
+            Assert.Empty(decoded.ContentInfo.Content);
+            Assert.Equal("verified", (string)Host.Post("Pki/VerifyDataBySignerCer", new { InputData = "hello world", CmsSignature = detachedCms, SignerCer = pem("signer.pem") })["resultData"]);
+            Assert.Equal("Sertifikat tapılmadı", (string)Host.Post("Pki/SignDataEx", new { InputData = "x", CerIssuer = "CN=QuavoTec Test CA", CerSerial = "0123",
+                CerSelect = 1, CerInclude = 2, HashOid = "1.2.840.113549.1.1.11", Detached = 0 })["exceptionMessage"]);
         }
 
         [Fact]
@@ -105,13 +114,26 @@ namespace Tests
             Assert.Equal("False", validAt(DateTime.Now.AddYears(2)));
             Assert.Equal("True", (string)Host.Post("Pki/CheckCerAuthority", new { EndCer = signer, AuthCer = ca })["resultData"]);
             Assert.Equal("False", (string)Host.Post("Pki/CheckCerAuthority", new { EndCer = ca, AuthCer = signer })["resultData"]);
+            // A CA of the same name that did not sign the certificate is not its authority.
+            Assert.Equal("False", (string)Host.Post("Pki/CheckCerAuthority", new { EndCer = signer, AuthCer = Base64("other-ca.pem") })["resultData"]);
             // The test CA is not trusted, so the chain does not build.
             Assert.Equal("False", (string)Host.Post("Pki/VerifyCertificate", new { Certificate = signer })["resultData"]);
-            JObject encrypted = Host.Post("Pki/EncryptData", new { InputData = "secret", RecipientCert = signer });
+            string secret = "şəhər " + Guid.NewGuid();
+            JObject encrypted = Host.Post("Pki/EncryptData", new { InputData = secret, RecipientCert = signer });
             Assert.Equal(0, (int)encrypted["result"]);
             var cms = new System.Security.Cryptography.Pkcs.EnvelopedCms();
             cms.Decode(Convert.FromBase64String((string)encrypted["resultData"]));
             Assert.Equal("CN=QuavoTec Test CA", ((System.Security.Cryptography.Xml.X509IssuerSerial)cms.RecipientInfos[0].RecipientIdentifier.Value).IssuerName);
+            // The recipient's key gets the text back whole (openssl decrypts: Mono's EnvelopedCms cannot), and the log does not hold it.
+            string der = Path.GetTempFileName();
+            File.WriteAllBytes(der, Convert.FromBase64String((string)encrypted["resultData"]));
+            var openssl = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("openssl", "cms -decrypt -inform der -in " + der + " -recip " + Pki + "signer.pem -inkey " + Pki + "signer.key")
+                { RedirectStandardOutput = true, UseShellExecute = false, StandardOutputEncoding = System.Text.Encoding.UTF8 });
+            Assert.Contains(secret, openssl.StandardOutput.ReadToEnd());
+            openssl.WaitForExit();
+            File.Delete(der);
+            log4net.LogManager.Flush(1000);
+            Assert.DoesNotContain(secret, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "QuavoTec.Microservice.log")));
             Assert.Equal("a\u0000b\u0000\n\u0000", (string)Host.Post("Pki/ConvBlock4", new { Block4 = "ab\r\n" })["resultData"]);
         }
 

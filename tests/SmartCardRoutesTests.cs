@@ -94,6 +94,9 @@ namespace Tests
             Assert.Equal("Reader not found", (string)noReader["exceptionMessage"]);
             File.Delete(Path.Combine(dir, "star.xml"));
             Assert.Equal("E_NO_CARD", (string)Get("SmartCard/ReadFromCard?CardType=1")["exceptionCode"]);
+            // Posts without a body take the parameters' defaults: port 0, no data.
+            Assert.Equal("2", (string)Host.Post("Star/SetCardReaderPort", null)["exceptionCode"]);
+            Assert.Equal("Cannot write star card data", (string)Host.Post("Star/WriteToCard", null)["exceptionMessage"]);
         }
 
         [Fact]
@@ -103,6 +106,14 @@ namespace Tests
             string data = string.Concat(Enumerable.Range(0, 1016).Select(i => (i & 0xFF).ToString("X2")));
             Assert.Equal(0, (int)Host.Post("JaldeZo/WriteToCard", new { Data = data })["result"]);
             Assert.Equal("FFFFFFFF" + data, ((string)Get("JaldeZo/ReadFromCard")["resultData"]).Substring(0, 8 + 2032));
+            // Shorter data changes only its own bytes.
+            Assert.Equal(0, (int)Host.Post("JaldeZo/WriteToCard", new { Data = "A1B2" })["result"]);
+            Assert.Equal("FFFFFFFFA1B2" + data.Substring(4), ((string)Get("JaldeZo/ReadFromCard")["resultData"]).Substring(0, 8 + 2032));
+            // A card whose security code is not FFFF refuses the write; without a card nothing is read.
+            File.WriteAllBytes(Path.Combine(dir, "mwic.bin"), new byte[1024]);
+            Assert.Equal(-1, (int)Host.Post("JaldeZo/WriteToCard", new { Data = data })["result"]);
+            File.Delete(Path.Combine(dir, "mwic.bin"));
+            Assert.Equal("Cannot read card", (string)Get("JaldeZo/ReadFromCard")["exceptionMessage"]);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace QuavoTec.SelfHost.Controllers
 		[HttpGet]
 		public SmartCardResultModelWithStringData ReadFromCard([FromUri] MethodParam param)
 		{
-			MethodParam.InitializeDefaultProperties(param);
+			MethodParam.InitializeDefaultProperties(ref param);
 			var res = SmartCardJaldeZo.ReadFromCard();
 			LogHelper.LogData(methodName: "JaldeZo/ReadFromCard", param, res);
 			return res;
@@ -20,7 +20,7 @@ namespace QuavoTec.SelfHost.Controllers
 		[HttpPost]
 		public SmartCardResultModelWithStringData WriteToJaldeZoCard([FromBody] SmartCardWriteToCardParam param)
 		{
-			SmartCardWriteToCardParam.InitializeDefaultProperties(param);
+			SmartCardWriteToCardParam.InitializeDefaultProperties(ref param);
 			var res = SmartCardJaldeZo.WriteToCard(param.Data);
 			LogHelper.LogData(methodName: "JaldeZo/WriteToCard", param, res);
 			return res;

@@ -18,7 +18,7 @@ namespace QuavoTec.SelfHost.Controllers
 			return JsonConvert.SerializeObject(this);
 		}
 
-		public static void InitializeDefaultProperties(MethodParam param)
+		public static void InitializeDefaultProperties(ref MethodParam param)
 		{
 			if (param == null)
 				param = new MethodParam();
@@ -105,7 +105,7 @@ namespace QuavoTec.SelfHost.Controllers
 
 		public byte[] InputDataArray
 		{
-			get { return System.Text.Encoding.UTF8.GetBytes(InputData); }
+			get { return InputData == null ? null : System.Text.Encoding.UTF8.GetBytes(InputData); }
 		}
 
 		public string CerIssuer { get; set; }
@@ -128,7 +128,7 @@ namespace QuavoTec.SelfHost.Controllers
 
 		public byte[] InputDataArray
 		{
-			get { return System.Text.Encoding.UTF8.GetBytes(InputData); }
+			get { return InputData == null ? null : System.Text.Encoding.UTF8.GetBytes(InputData); }
 		}
 
 		public string CmsSignature { get; set; }

@@ -342,12 +342,14 @@ namespace QuavoTec.SelfHost.Controllers
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.EncryptData(dp.InputData, dp.RecipientCert);
                 zresult.Result = 0;
+                HideInputData(dp);
                 LogHelper.LogInfo(new { Action = "EncryptData", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
                 zresult.Result = -1;
                 zresult.Exception = ex;
+                HideInputData(dp);
                 LogHelper.LogError(new { Action = "EncryptData", Parameter = dp, Result = zresult });
             }
 
@@ -365,7 +367,7 @@ namespace QuavoTec.SelfHost.Controllers
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.DecryptData(dp.EncodedCms);
                 zresult.Result = 0;
-                LogHelper.LogInfo(new { Action = "DecryptData", Parameter = dp, Result = zresult });
+                LogHelper.LogInfo(new { Action = "DecryptData", Parameter = dp, Result = zresult.Result });
             }
             catch (Exception ex)
             {
@@ -421,6 +423,14 @@ namespace QuavoTec.SelfHost.Controllers
             }
 
             return zresult;
+        }
+
+        private static void HideInputData(EncryptDataParam dp)
+        {
+            if (dp != null && !String.IsNullOrEmpty(dp.InputData))
+            {
+                dp.InputData = "***";
+            }
         }
 
         private static void HideLdapPassword(GetCertificateParam dp)

@@ -15,7 +15,7 @@ namespace QuavoTec.SelfHost.Controllers
         {
             SmartCardResultModelForCardList result = new SmartCardResultModelForCardList();
 
-            SmartCardGetCardListParam.InitializeDefaultProperties(param);
+            SmartCardGetCardListParam.InitializeDefaultProperties(ref param);
 
             try
             {
@@ -89,7 +89,7 @@ namespace QuavoTec.SelfHost.Controllers
         {
             SmartCardResultModelWithStringData result = new SmartCardResultModelWithStringData();
 
-            SmartCardGetSerialNumberParam.InitializeDefaultProperties(param);
+            SmartCardGetSerialNumberParam.InitializeDefaultProperties(ref param);
 
             try
             {
@@ -145,7 +145,7 @@ namespace QuavoTec.SelfHost.Controllers
         {
             SmartCardResultModelWithStringData result = new SmartCardResultModelWithStringData();
 
-            SmartCardReadDataParam.InitializeDefaultProperties(param);
+            SmartCardReadDataParam.InitializeDefaultProperties(ref param);
 
             try
             {
@@ -205,7 +205,7 @@ namespace QuavoTec.SelfHost.Controllers
         {
             SmartCardResultModel result = new SmartCardResultModel();
 
-            SmartCardWriteToCardParam.InitializeDefaultProperties(param);
+            SmartCardWriteToCardParam.InitializeDefaultProperties(ref param);
 
             try
             {

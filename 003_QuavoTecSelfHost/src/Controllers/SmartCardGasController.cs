@@ -13,7 +13,7 @@ namespace QuavoTec.SelfHost.Controllers
         public SmartCardGetCardListResult GetCardList([FromUri] MethodParam param)
         {
             SmartCardGetCardListResult result = new SmartCardGetCardListResult();
-            MethodParam.InitializeDefaultProperties(param);
+            MethodParam.InitializeDefaultProperties(ref param);
             
             SmartCardResultModelWithStringListData smartCardResult = SmartCardObvilin.GetCardList();            
             result.Result = smartCardResult.Result;
@@ -30,7 +30,7 @@ namespace QuavoTec.SelfHost.Controllers
         public SmartCardSerialNumberResult GetSerialNumber([FromUri] SmartCardGetSerialNumberParam param)
         {
             SmartCardSerialNumberResult result = new SmartCardSerialNumberResult();
-            SmartCardGetSerialNumberParam.InitializeDefaultProperties(param);
+            SmartCardGetSerialNumberParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardObvilin.GetSerialNumber(param.ReaderName);
             result.Result = smartCardResult.Result;
@@ -48,7 +48,7 @@ namespace QuavoTec.SelfHost.Controllers
         public SmartCardReadFromCardResult ReadFromSmartCard([FromUri] SmartCardReadDataParam param)
         {
             SmartCardReadFromCardResult result = new SmartCardReadFromCardResult();
-            SmartCardReadDataParam.InitializeDefaultProperties(param);
+            SmartCardReadDataParam.InitializeDefaultProperties(ref param);
             
             SmartCardResultModelWithStringData smardCardResult = SmartCardObvilin.ReadFromCard(param.ReaderName);                     
             result.Result = smardCardResult.Result;
@@ -66,7 +66,7 @@ namespace QuavoTec.SelfHost.Controllers
         public MicroserviceResultModel WriteToCardWithSerialNumber([FromBody] WriteToSmartCardWithSerialNumberParam param)
         {
             MicroserviceResultModel result = new MicroserviceResultModel();
-            WriteToSmartCardWithSerialNumberParam.InitializeDefaultProperties(param);
+            WriteToSmartCardWithSerialNumberParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardObvilin.WriteToCard(false, 
                 param.ReaderName, param.SerialNumber, param.Files, false);
@@ -85,7 +85,7 @@ namespace QuavoTec.SelfHost.Controllers
         public MicroserviceResultModel WriteToCardCopyCard([FromBody] WriteToSmartCardWithSerialNumberParam param)
         {
             MicroserviceResultModel result = new MicroserviceResultModel();
-            WriteToSmartCardWithSerialNumberParam.InitializeDefaultProperties(param);
+            WriteToSmartCardWithSerialNumberParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardObvilin.WriteToCard(true,
                 param.ReaderName, param.SerialNumber, param.Files, param.CopyCard);

@@ -52,7 +52,7 @@ namespace QuavoTec.SelfHost.Controllers
     {
         public List<int> CardGroups { get; set; }
 
-        public static void InitializeDefaultProperties(SmartCardGetCardListParam param)
+        public static void InitializeDefaultProperties(ref SmartCardGetCardListParam param)
         {
             if (param == null) param = new SmartCardGetCardListParam();            
             if (param.Session == null) param.Session = "";
@@ -66,7 +66,7 @@ namespace QuavoTec.SelfHost.Controllers
         
         public string ReaderName { get; set; }
 
-        public static void InitializeDefaultProperties(SmartCardGetSerialNumberParam param)
+        public static void InitializeDefaultProperties(ref SmartCardGetSerialNumberParam param)
         {
             if (param == null) param = new SmartCardGetSerialNumberParam();
             if (param.Session == null) param.Session = "";
@@ -80,7 +80,7 @@ namespace QuavoTec.SelfHost.Controllers
 
         public string ReaderName { get; set; }
 
-        public static void InitializeDefaultProperties(SmartCardReadDataParam param)
+        public static void InitializeDefaultProperties(ref SmartCardReadDataParam param)
         {
             if (param == null) param = new SmartCardReadDataParam();
             if (param.Session == null) param.Session = "";
@@ -98,7 +98,7 @@ namespace QuavoTec.SelfHost.Controllers
         
         public string Data { get; set; }
 
-        public static void InitializeDefaultProperties(SmartCardWriteToCardParam param)
+        public static void InitializeDefaultProperties(ref SmartCardWriteToCardParam param)
         {
             if (param == null) param = new SmartCardWriteToCardParam();
             if (param.Session == null) param.Session = "";
@@ -119,7 +119,7 @@ namespace QuavoTec.SelfHost.Controllers
 
         public bool CopyCard { get; set; }
 
-        public static void InitializeDefaultProperties(SmartCardWriteToCardParam param)
+        public static void InitializeDefaultProperties(ref SmartCardWriteToCardParam param)
         {
             if (param == null) param = new SmartCardWriteToCardParam();
             if (param.Session == null) param.Session = "";
@@ -153,7 +153,7 @@ namespace QuavoTec.SelfHost.Controllers
         public SmartCardGetCardListResult GetCardList([FromUri] MethodParam param)
         {
             SmartCardGetCardListResult result = new SmartCardGetCardListResult();
-            MethodParam.InitializeDefaultProperties(param);
+            MethodParam.InitializeDefaultProperties(ref param);
             
             SmartCardResultModelWithStringListData smartCardResult = SmartCardObvilinNfc.GetCardList();            
             result.Result = smartCardResult.Result;
@@ -170,7 +170,7 @@ namespace QuavoTec.SelfHost.Controllers
         public SmartCardSerialNumberResult GetSerialNumber([FromUri] SmartCardGetSerialNumberParam param)
         {
             SmartCardSerialNumberResult result = new SmartCardSerialNumberResult();
-            SmartCardGetSerialNumberParam.InitializeDefaultProperties(param);
+            SmartCardGetSerialNumberParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardObvilinNfc.GetSerialNumber(param.ReaderName);
             result.Result = smartCardResult.Result;
@@ -188,7 +188,7 @@ namespace QuavoTec.SelfHost.Controllers
         public SmartCardReadFromCardResult ReadFromSmartCard([FromUri] SmartCardReadDataParam param)
         {
             SmartCardReadFromCardResult result = new SmartCardReadFromCardResult();
-            SmartCardReadDataParam.InitializeDefaultProperties(param);
+            SmartCardReadDataParam.InitializeDefaultProperties(ref param);
             
             SmartCardResultModelWithStringData smardCardResult = SmartCardObvilinNfc.ReadFromCard(param.ReaderName);                     
             result.Result = smardCardResult.Result;
@@ -206,7 +206,7 @@ namespace QuavoTec.SelfHost.Controllers
         public MicroserviceResultModel WriteToCardWithSerialNumber([FromBody] WriteToSmartCardWithSerialNumberParam param)
         {
             MicroserviceResultModel result = new MicroserviceResultModel();
-            WriteToSmartCardWithSerialNumberParam.InitializeDefaultProperties(param);
+            WriteToSmartCardWithSerialNumberParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardObvilinNfc.WriteToCard(false, 
                 param.ReaderName, param.SerialNumber, param.Files, false);

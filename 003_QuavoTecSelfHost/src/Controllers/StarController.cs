@@ -11,7 +11,7 @@ namespace QuavoTec.SelfHost.Controllers
         public DllVersionResult GetDLLVersion(MethodParam param)
         {
             DllVersionResult result = new DllVersionResult();
-            MethodParam.InitializeDefaultProperties(param);
+            MethodParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardStar.GetDLLVersion();
             result.Result = smartCardResult.Result;
@@ -27,7 +27,7 @@ namespace QuavoTec.SelfHost.Controllers
         [ActionName("SetCardReaderPort")]
         public MicroserviceResultModel SetCardReaderPort([FromBody]SetStarCardReaderPortParam param)
         {
-            SetStarCardReaderPortParam.InitializeDefaultProperties(param);
+            SetStarCardReaderPortParam.InitializeDefaultProperties(ref param);
 
             MicroserviceResultModel result = SmartCardStar.SetCardReaderPort(param.Icomport);
 
@@ -41,7 +41,7 @@ namespace QuavoTec.SelfHost.Controllers
         public ReadFromCardResult ReadFromCard(MethodParam param)
         {
             ReadFromCardResult result = new ReadFromCardResult();
-            MethodParam.InitializeDefaultProperties(param);
+            MethodParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardStar.ReadFromCard();
             result.Result = smartCardResult.Result;
@@ -58,7 +58,7 @@ namespace QuavoTec.SelfHost.Controllers
         public WriteToCardResult WriteToCard([FromBody]WriteToCardParam param)
         {
             WriteToCardResult result = new WriteToCardResult();
-            WriteToCardParam.InitializeDefaultProperties(param);
+            WriteToCardParam.InitializeDefaultProperties(ref param);
 
             SmartCardResultModelWithStringData smartCardResult = SmartCardStar.WriteToCard(param.InbufXml);
             result.Result = smartCardResult.Result;
@@ -96,7 +96,7 @@ namespace QuavoTec.SelfHost.Controllers
     {
         public int Icomport { get; set; }
 
-        public static void InitializeDefaultProperties(SetStarCardReaderPortParam param)
+        public static void InitializeDefaultProperties(ref SetStarCardReaderPortParam param)
         {
             if (param == null) param = new SetStarCardReaderPortParam();
         }
@@ -106,7 +106,7 @@ namespace QuavoTec.SelfHost.Controllers
     {
         public string InbufXml { get; set; }
 
-        public static void InitializeDefaultProperties(WriteToCardParam param)
+        public static void InitializeDefaultProperties(ref WriteToCardParam param)
         {
             if (param == null) param = new WriteToCardParam();
         }

@@ -10,7 +10,7 @@ namespace QuavoTec.SelfHost.Controllers
 
         public bool CopyCard { get; set; }
 
-        public static void InitializeDefaultProperties(WriteToSmartCardWithSerialNumberParam param)
+        public static void InitializeDefaultProperties(ref WriteToSmartCardWithSerialNumberParam param)
         {
             if (param == null) param = new WriteToSmartCardWithSerialNumberParam();
             if (param.Session == null) param.Session = "";

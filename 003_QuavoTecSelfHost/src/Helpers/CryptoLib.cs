@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.DirectoryServices;
 using System.Net;
 using System.Net.Sockets;
@@ -157,7 +158,7 @@ namespace QuavoTec.SelfHost.Helpers
 				algorithmName = "sha512";
 			}
 
-			bool detachedBool = detached == 0;
+			bool detachedBool = detached == 1;
 			
 			ContentInfo contentInfo = new ContentInfo(inputData);
 			SignedCms signedCms = new SignedCms(contentInfo, detachedBool);
@@ -180,7 +181,10 @@ namespace QuavoTec.SelfHost.Helpers
 							cert = current;
 						}
 					}
+					store.Close();
 
+					if (cert == null)
+						throw new Exception();
 					cmsSgnr = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber, cert);
 				}
 				else
@@ -252,7 +256,12 @@ namespace QuavoTec.SelfHost.Helpers
 			X509Certificate2 endCertificate2 = new X509Certificate2(Convert.FromBase64String(endCertificateChanged));
 			X509Certificate2 authCertificate2 = new X509Certificate2(Convert.FromBase64String(authCertificateChanged));
 
-			return endCertificate2.Issuer.Equals(authCertificate2.Subject);
+			// The authority (the certificate itself for a root) must also have signed it: the chain built over it checks the signature.
+			X509Chain chain = new X509Chain { ChainPolicy = { RevocationMode = X509RevocationMode.NoCheck, VerificationFlags = X509VerificationFlags.AllFlags } };
+			chain.ChainPolicy.ExtraStore.Add(authCertificate2);
+			chain.Build(endCertificate2);
+			return endCertificate2.Issuer.Equals(authCertificate2.Subject) && chain.ChainElements[chain.ChainElements.Count > 1 ? 1 : 0].Certificate.Equals(authCertificate2)
+				&& !chain.ChainElements[0].ChainElementStatus.Any(status => status.Status == X509ChainStatusFlags.NotSignatureValid);
 		}
 		
 		public bool VerifyCertificate(string certificate)
@@ -281,7 +290,7 @@ namespace QuavoTec.SelfHost.Helpers
 			recipientCertChanged = recipientCertChanged.Replace("-----BEGIN CERTIFICATE-----", "");
 			recipientCertChanged = recipientCertChanged.Replace("-----END CERTIFICATE-----", "");
 			X509Certificate2 certificate = new X509Certificate2(Convert.FromBase64String(recipientCertChanged));
-			byte[] contentArray = Encoding.ASCII.GetBytes(inputData);
+			byte[] contentArray = Encoding.UTF8.GetBytes(inputData);
 
 			ContentInfo contentInfo = new ContentInfo(contentArray);
 			EnvelopedCms envelopedCms = new EnvelopedCms(contentInfo);
@@ -297,7 +306,7 @@ namespace QuavoTec.SelfHost.Helpers
 			EnvelopedCms envelopedCms = new EnvelopedCms();
 			envelopedCms.Decode(contentArray);
 			envelopedCms.Decrypt(envelopedCms.RecipientInfos[0]);
-			return Encoding.ASCII.GetString(envelopedCms.ContentInfo.Content);
+			return Encoding.UTF8.GetString(envelopedCms.ContentInfo.Content);
 		}
 		
 		public string ConvBlock4(string block4)

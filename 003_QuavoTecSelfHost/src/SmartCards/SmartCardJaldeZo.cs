@@ -34,8 +34,8 @@ namespace QuavoTec.SelfHost.SmartCards
         }
 
         /// <summary>
-        /// An exception from WriteCard yields failure with code -1 and its message. ResultData is
-        /// never filled by a write.
+        /// A write that WriteCard reports as not done yields failure; an exception from WriteCard
+        /// yields failure with code -1 and its message. ResultData is never filled by a write.
         /// </summary>
         public static SmartCardResultModelWithStringData WriteToCard(string data)
         {
@@ -44,6 +44,8 @@ namespace QuavoTec.SelfHost.SmartCards
             {
                 if (NORLABEX.Mwic_32.WriteCard("FFFF", data))
                     result.Result = MicroserviceUtils.SUCCESS_RESULT;
+                else
+                    result.Result = MicroserviceUtils.FAILURE_RESULT;
             }
             catch (Exception ex)
             {

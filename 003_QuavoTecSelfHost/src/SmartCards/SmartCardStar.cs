@@ -165,6 +165,7 @@ namespace QuavoTec.SelfHost.SmartCards
             // With XmlResolver set to null, no external resources such as a referenced DTD are
             // fetched while loading.
             doc.XmlResolver = null;
+            if (outbufXml.Length == 0) return "";
             doc.LoadXml(outbufXml.ToString());
             XmlElement root = doc.DocumentElement;
             if (root == null) return "";
