@@ -52,6 +52,7 @@ namespace Tests
                 Assert.NotEqual(tokens, Tokens(call("660011009999"), out code));
             }
             int c;
+            Assert.NotEqual(Tokens(kf.getResetToken(Meter, Sgc, 1, 2, 255, 7, 13), out c), Tokens(calls[13](Meter), out c));
             Assert.Equal(2, Tokens(calls[1](Meter), out c).Length);
             Assert.Single(Tokens(kf.getTestToken(1, 0), out c));
         }
@@ -82,8 +83,17 @@ namespace Tests
             Func<string, string> image = customer => kf.encryptSmartCardReturnData(0, 0xF0AC, 0x66, Meter, customer, "0001", 5000, 1,
                 100, "261218", "7", "0102", "112233445566", 2, new[] { "11111111111111111111", "22222222222222222222" });
             string a = image("1122334455");
-            Assert.Matches("^[0-9A-F]{928}$", a);
+            Assert.Matches("^[0-9A-F]{912}$", a);
             Assert.NotEqual(a, image("5544332211"));
+            // Deciphered with the card key, each field is bytes where ParseDataToXML reads it (card offset 4 on).
+            byte[] key = Mwic_32.hexStrToCharArray(Util.getPSCPwd("112233445566")), card = Mwic_32.hexStrToCharArray(a);
+            string plain = string.Concat(Enumerable.Range(0, card.Length / 8).SelectMany(i => TripleDES.decryptMode(key, card.Skip(i * 8).Take(8).ToArray())).Select(b => (char)b));
+            string hex = Util.strToHexStr(plain);
+            Assert.Equal("F0AC66", hex.Substring(0, 6));
+            Assert.Equal("01000064261218", hex.Substring(62, 14));
+            Assert.Equal("0102FF02", hex.Substring(192, 8));
+            Assert.Equal(Util.CS_2Byte(plain.Substring(364, 46)), plain.Substring(410, 2));
+            Assert.Equal("112233445566" + Util.strToHexStr(Util.CS_2Byte(Util.hexStrToStr("112233445566"))) + "FFFF", hex.Substring(824, 20));
         }
 
         // A card image (hex) as ParseDataToXML reads it, with the meter's block enciphered under the meter key.

@@ -123,7 +123,7 @@ namespace NORLABEX
         public string generateLogoffReturnToken(string meterNo, string Sgc, int tarrifIndex, int keyVersion, int keyExpiredTime, long keyNo, int seqNo)
         {
             StringBuilder sb = new StringBuilder("");
-            int result = KF_EasePro.ImplTokens.ImplgetResetToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, seqNo, sb);
+            int result = KF_EasePro.ImplTokens.ImplgetLogoffReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, seqNo, sb);
             return ParseDataToXML.ParseTokenToXML(sb.ToString().Split(','), result);
         }
 
@@ -138,15 +138,15 @@ namespace NORLABEX
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(customerID.Trim(), '0', 20, true)));
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(utilityID.Trim(), '0', 4, true)));
             data += Util.hexStrToStr(Util.fullWith(sanctionedLoad.ToString("X"), '0', 12, true));
-            data += meterType.ToString("X2");
-            data += "00";
+            data += Util.hexStrToStr(meterType.ToString("X2"));
+            data += Util.hexStrToStr("00");
             data += Util.hexStrToStr(Util.fullWith(lastRechargeAmount.ToString("X"), '0', 4, true));
             data += Util.hexStrToStr(Util.fullWith(lastRechargeDate.Trim(), '0', 6, true));
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(lastTransactionID.Trim(), '0', 20, true)));
             data += Util.getNRndChar(48);
             data += Util.hexStrToStr(Util.fullWith(cardType.Trim(), '0', 4, true));
-            data += "FF";
-            data += TokenTotalNumber.ToString("X2");
+            data += Util.hexStrToStr("FF");
+            data += Util.hexStrToStr(TokenTotalNumber.ToString("X2"));
             data += Util.CS_2Byte(data.Substring(data.Length - 8, 8));
             data += Util.getNRndChar(6);
 
@@ -159,14 +159,14 @@ namespace NORLABEX
             s_return = sbtoken.ToString();
 
             data += s_return;
-            data += Util.fullWithStr("", "FF", 256 - (TokenTotalNumber * 10), true);
+            data += Util.fullWithStr("", Util.hexStrToStr("FF"), 256 - (TokenTotalNumber * 10), true);
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(meterID.Trim(), '0', 40, true)));
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(customerID.Trim(), '0', 40, true)));
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(utilityID.Trim(), '0', 12, true)));
-            data += Util.CS_2Byte(data.Substring(data.Length - 92, 92));
+            data += Util.CS_2Byte(data.Substring(data.Length - 46, 46));
             data += Util.hexStrToStr(pwdData.Substring(0, 12));
-            data += Util.CS_2Byte(data.Substring(data.Length - 12, 12));
-            data += Util.fullWithStr("", "FF", 40, true);
+            data += Util.CS_2Byte(data.Substring(data.Length - 6, 6));
+            data += Util.fullWithStr("", Util.hexStrToStr("FF"), 40, true);
             string CC = Util.getPSCPwd(pwdData.Substring(0, 12));
             data = Util.getICCardKey(data, CC);
             return Util.strToHexStr(data).ToUpper();

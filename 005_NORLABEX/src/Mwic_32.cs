@@ -42,16 +42,20 @@ namespace NORLABEX
         public static byte[] ReadCard()
         {
             byte[] b = new byte[1024];
+            int status = -1;
             
             try
             {
                 int icdev = Mwic_32.ic_usbinit();
                 IntPtr intptr = Marshal.AllocHGlobal(1024);
-                Mwic_32.srd_4428(icdev, (short)0, (short)1024, intptr);
+                status = Mwic_32.srd_4428(icdev, (short)0, (short)1024, intptr);
                 Marshal.Copy(intptr, b, 0, 1024);
+                Marshal.FreeHGlobal(intptr);
                 Mwic_32.ic_exit(icdev);
             }
             catch (Exception ex) { }
+            if (status != 0)
+                throw new Exception("Cannot read card");
             return b;
     }
     public static bool WriteCard(string cardKey, string data)
@@ -66,16 +70,17 @@ namespace NORLABEX
         IntPtr intptr2 = Marshal.AllocHGlobal(charArray2.Length);
         Marshal.Copy(charArray2, 0, intptr2, charArray2.Length);
         Mwic_32.ReadCard();
+        bool written = false;
         try
         {
             int  ss = csc_4428(icdev, (short)2, intptr1);
-            int ss1 = Mwic_32.swr_4428(icdev, (short)4, (short)1016, intptr2);
-            
+            int ss1 = Mwic_32.swr_4428(icdev, (short)4, (short)Math.Min(charArray2.Length, 1016), intptr2);
+            written = ss == 0 && ss1 == 0;
             
         }
         catch (Exception ex) { Console.WriteLine(ex.Message); }
-        finally { Mwic_32.ic_exit(icdev); }
-        return true;
+        finally { Mwic_32.ic_exit(icdev); Marshal.FreeHGlobal(intptr1); Marshal.FreeHGlobal(intptr2); }
+        return written;
     }
     public static string hexStrToStr(string s)
     {

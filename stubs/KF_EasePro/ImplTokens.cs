@@ -3,7 +3,7 @@
  * It does not make real meter tokens: each call computes 20-digit tokens from all of its inputs
  * (a SHA-1 digest of the call's name and inputs, as decimal digits), writes them comma-separated
  * into the StringBuilder and returns 0, or returns 1 and writes nothing when the meter number (or,
- * for the test token, the manufacturing ID) cannot be used. Only the 15 calls NORLABEX makes are here.
+ * for the test token, the manufacturing ID) cannot be used. Only the 16 calls NORLABEX makes are here.
  */
 using System;
 using System.Collections;
@@ -113,6 +113,11 @@ namespace KF_EasePro
         public static int ImplgetResetToken(string meterNo, string Sgc, int tarrifIndex, int keyVersion, int keyExpiredTime, long keyNo, int seqNo, StringBuilder sb)
         {
             return Tokens("Reset", meterNo, sb, 1, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, seqNo);
+        }
+
+        public static int ImplgetLogoffReturnToken(string meterNo, string Sgc, int tarrifIndex, int keyVersion, int keyExpiredTime, long keyNo, int seqNo, StringBuilder sb)
+        {
+            return Tokens("LogoffReturn", meterNo, sb, 1, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, seqNo);
         }
     }
 }
