@@ -53,6 +53,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Operator_and_abonent_texts_without_a_later_space_are_cut_at_the_wrap_width()
+        {
+            var receipt = Receipt(1);
+            receipt.Operator = "Kassa " + new string('O', 50);
+            receipt.Abonent = "Abonent " + new string('A', 60);
+            string text = PrintToPdf(() => Assert.True(System.Threading.Tasks.Task.Run(() => new GppPrinterClass(receipt).Print()).Wait(60000), "print hangs"));
+            Assert.Contains(new string('O', 20), text);
+        }
+
+        [Fact]
         public void A_cancelled_receipt_prints_the_receipt_number_and_cancel_rows_instead_of_the_purpose()
         {
             var receipt = Receipt(1);

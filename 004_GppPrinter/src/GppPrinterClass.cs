@@ -88,6 +88,7 @@ namespace GppPrinter {
 				MessageBox.Show("printer-Epson");
 			}
 			printPreviewDialog.ShowDialog();
+			printPreviewDialog.Dispose();
 		}
 
 		/// <summary>
@@ -530,14 +531,15 @@ namespace GppPrinter {
 				//operator melumatlari
 				s = gppReceipt.OperatorL;
 				// Unlike the wraps above, this loop draws up to but not including the space, so
-				// the next line begins with that space.
+				// the next line begins with that space; a line whose only space is that first one
+				// is cut at n.
 				if (gppReceipt.Operator != null && !gppReceipt.Operator.Equals("")) s += gppReceipt.Operator + ":";
 				while(true) {
 					if (n >= s.Length) {
 						break;
 					}
 					int n1 = s.Substring(0, n).LastIndexOf(" ");
-					if (n1 == -1) n1 = n;
+					if (n1 <= 0) n1 = n;
 					if (n1 >= s.Length) {
 						break;
 					}
@@ -556,7 +558,7 @@ namespace GppPrinter {
 						break;
 					}
 					int n1 = s.Substring(0, n).LastIndexOf(" ");
-					if (n1 == -1) n1 = n;
+					if (n1 <= 0) n1 = n;
 					if (n1 >= s.Length) {
 						break;
 					}
@@ -574,6 +576,8 @@ namespace GppPrinter {
 				// The next copy starts 50 below this copy's bottom line.
 				topMargin = line + 50;
 			}
+			printFont.Dispose();
+			titleFont.Dispose();
 		}
 
 		/// <summary>
