@@ -226,6 +226,11 @@ namespace Tests
             Registry.LocalMachine.DeleteSubKeyTree(Settings, false);
             Registry.LocalMachine.CreateSubKey(Settings).Close();
             Assert.Equal(11234, Ports.GetLastPortNumber());
+
+            // The first port saved makes the settings key when there is none yet.
+            Registry.LocalMachine.DeleteSubKeyTree(Settings, false);
+            Ports.OpenPortForUser(new SystemUser { Name = "carol", Domain = "HOST-C", Port = 11250 });
+            Assert.Equal(11250, Ports.GetLastPortNumber());
         }
     }
 }

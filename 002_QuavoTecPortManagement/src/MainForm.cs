@@ -30,6 +30,7 @@ namespace QuavoTec.PortManagement
             {
                 ShowList();
             }
+            addForm.Dispose();
         }
 
         private void RemovePort()

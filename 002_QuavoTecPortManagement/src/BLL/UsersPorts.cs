@@ -138,8 +138,8 @@ namespace QuavoTec.PortManagement.BLL
         }
 
         /// <summary>
-        /// UseShellExecute must be true for the runas verb, which requests elevation; Process.Start
-        /// returns without waiting, so netsh results are never checked.
+        /// UseShellExecute must be true for the runas verb, which requests elevation. Each command is
+        /// waited for, so the deletes end before the adds start; netsh results are never checked.
         /// </summary>
         private static void RunCmd(string command)
         {
@@ -151,7 +151,7 @@ namespace QuavoTec.PortManagement.BLL
             processStartInfo.Arguments = "/c " + command;
             processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-            System.Diagnostics.Process.Start(processStartInfo);
+            System.Diagnostics.Process.Start(processStartInfo).WaitForExit();
         }
     }
 }

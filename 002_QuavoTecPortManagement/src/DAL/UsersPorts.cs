@@ -144,7 +144,8 @@ namespace QuavoTec.PortManagement.DAL
         /// </summary>
         public static void SavePortForUser(SystemUser user)
         {
-            Microsoft.Win32.RegistryKey Key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_KEY, true);
+            // CreateSubKey opens the settings key for writing, and makes it first when it does not exist yet.
+            Microsoft.Win32.RegistryKey Key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(REGISTRY_KEY);
 
             Key.CreateSubKey(user.Name);
 
