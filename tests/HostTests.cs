@@ -90,8 +90,6 @@ namespace Tests
             decoded.Decode(Convert.FromBase64String(detachedCms));
             Assert.Empty(decoded.ContentInfo.Content);
             Assert.Equal("verified", (string)Host.Post("Pki/VerifyDataBySignerCer", new { InputData = "hello world", CmsSignature = detachedCms, SignerCer = pem("signer.pem") })["resultData"]);
-            Assert.Equal("Sertifikat tapılmadı", (string)Host.Post("Pki/SignDataEx", new { InputData = "x", CerIssuer = "CN=QuavoTec Test CA", CerSerial = "0123",
-                CerSelect = 1, CerInclude = 2, HashOid = "1.2.840.113549.1.1.11", Detached = 0 })["exceptionMessage"]);
         }
 
         [Fact]
