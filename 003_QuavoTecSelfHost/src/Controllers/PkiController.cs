@@ -13,11 +13,11 @@ namespace QuavoTec.SelfHost.Controllers
         [HttpGet]
         public int GetVersion()
         {
-            int zport = 0;
+            int zversion = 0;
 
             if (ApplicationDeployment.IsNetworkDeployed)
             {
-                zport =
+                zversion =
                     ApplicationDeployment.CurrentDeployment.CurrentVersion.Major * 1000 +
                     ApplicationDeployment.CurrentDeployment.CurrentVersion.Minor * 100 +
                     ApplicationDeployment.CurrentDeployment.CurrentVersion.Build * 10 +
@@ -25,13 +25,13 @@ namespace QuavoTec.SelfHost.Controllers
             }
             else
             {
-                zport = 0;
+                zversion = 0;
             }
 
             Console.WriteLine("Version: " + DateTime.Now.ToString());
-            LogHelper.LogInfo(new { Version = zport.ToString() });
+            LogHelper.LogInfo(new { Version = zversion.ToString() });
 
-            return zport;
+            return zversion;
         }
 
         [ActionName("Test")]
@@ -43,7 +43,7 @@ namespace QuavoTec.SelfHost.Controllers
 
         [ActionName("GetCertificateEx")]
         [HttpPost]
-        public ResultModelWithStringResultData GetCertificate3([FromBody]GetCertificateParam dp)
+        public ResultModelWithStringResultData GetCertificateEx([FromBody]GetCertificateParam dp)
         {
             ResultModelWithStringResultData zresult = new ResultModelWithStringResultData();
 
@@ -69,7 +69,7 @@ namespace QuavoTec.SelfHost.Controllers
 
         [ActionName("GetCertificateByDirectory")]
         [HttpPost]
-        public ResultModelWithStringResultData GetCertificate4([FromBody]GetCertificateParam dp)
+        public ResultModelWithStringResultData GetCertificateByDirectory([FromBody]GetCertificateParam dp)
         {
             ResultModelWithStringResultData zresult = new ResultModelWithStringResultData();
 

@@ -12,11 +12,11 @@ namespace QuavoTec.SelfHost.Controllers
         [HttpGet]
         public int GetVersion()
         {
-            int zport = 0;
+            int zversion = 0;
 
             if (ApplicationDeployment.IsNetworkDeployed)
             {
-                zport =
+                zversion =
                     ApplicationDeployment.CurrentDeployment.CurrentVersion.Major * 1000 +
                     ApplicationDeployment.CurrentDeployment.CurrentVersion.Minor * 100 +
                     ApplicationDeployment.CurrentDeployment.CurrentVersion.Build * 10 +
@@ -24,13 +24,13 @@ namespace QuavoTec.SelfHost.Controllers
             }
             else
             {
-                zport = 0;
+                zversion = 0;
             }
 
             Console.WriteLine("Version: " + DateTime.Now.ToString());
-            LogHelper.LogInfo(new { Version = zport.ToString() });
+            LogHelper.LogInfo(new { Version = zversion.ToString() });
 
-            return zport;
+            return zversion;
         }
 
         [ActionName("Update")]

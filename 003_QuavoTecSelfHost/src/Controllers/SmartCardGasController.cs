@@ -50,11 +50,11 @@ namespace QuavoTec.SelfHost.Controllers
             SmartCardReadFromCardResult result = new SmartCardReadFromCardResult();
             SmartCardReadDataParam.InitializeDefaultProperties(ref param);
             
-            SmartCardResultModelWithStringData smardCardResult = SmartCardObvilin.ReadFromCard(param.ReaderName);                     
-            result.Result = smardCardResult.Result;
-            result.Files = smardCardResult.ResultData.Split(new char[] {','});
-            result.ExceptionCode = smardCardResult.ExceptionCode;
-            result.ExceptionMessage = smardCardResult.ExceptionMessage;
+            SmartCardResultModelWithStringData smartCardResult = SmartCardObvilin.ReadFromCard(param.ReaderName);                     
+            result.Result = smartCardResult.Result;
+            result.Files = smartCardResult.ResultData.Split(new char[] {','});
+            result.ExceptionCode = smartCardResult.ExceptionCode;
+            result.ExceptionMessage = smartCardResult.ExceptionMessage;
 
             LogHelper.LogData("SmartCardGas/ReadFromCard", param, result);
             

@@ -190,11 +190,11 @@ namespace QuavoTec.SelfHost.Controllers
             SmartCardReadFromCardResult result = new SmartCardReadFromCardResult();
             SmartCardReadDataParam.InitializeDefaultProperties(ref param);
             
-            SmartCardResultModelWithStringData smardCardResult = SmartCardObvilinNfc.ReadFromCard(param.ReaderName);                     
-            result.Result = smardCardResult.Result;
-            result.Files = smardCardResult.ResultData.Split(new char[] {','});
-            result.ExceptionCode = smardCardResult.ExceptionCode;
-            result.ExceptionMessage = smardCardResult.ExceptionMessage;
+            SmartCardResultModelWithStringData smartCardResult = SmartCardObvilinNfc.ReadFromCard(param.ReaderName);                     
+            result.Result = smartCardResult.Result;
+            result.Files = smartCardResult.ResultData.Split(new char[] {','});
+            result.ExceptionCode = smartCardResult.ExceptionCode;
+            result.ExceptionMessage = smartCardResult.ExceptionMessage;
 
             LogHelper.LogData("SmartCardGasNfc/ReadFromCard", param, result);
             

@@ -5,7 +5,7 @@ namespace QuavoTec.SelfHost.SmartCards
 {
     public static class MicroserviceUtils
     {
-        public const int SUCCESS_RESULT = ResultCodes.Succees;
+        public const int SUCCESS_RESULT = ResultCodes.Success;
         public const int FAILURE_RESULT = ResultCodes.Error;
 
         /// <summary>The bytes as upper-case hex, two digits each.</summary>

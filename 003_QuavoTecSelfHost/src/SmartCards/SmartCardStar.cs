@@ -93,7 +93,7 @@ namespace QuavoTec.SelfHost.SmartCards
                     // If the XML holds a MsgCode element, its text is preferred, otherwise the
                     // status number is used. A buffer that is not well-formed XML makes LoadXml
                     // throw, and the general catch then reports code -1 with the parser's message.
-                    var exceptionCode = GetExceptionCodeFromOutbutXml(outbufXml);
+                    var exceptionCode = GetExceptionCodeFromOutbufXml(outbufXml);
                     if (string.IsNullOrWhiteSpace(exceptionCode)) exceptionCode = result.ToString();
                     throw new MsException(exceptionCode, "Cannot read star card data");
                 }
@@ -131,7 +131,7 @@ namespace QuavoTec.SelfHost.SmartCards
                 var result = StarDLLWrapper.StarDLL_WriteToCard(inbuf, outbufXml);
                 if (result != MicroserviceUtils.SUCCESS_RESULT)
                 {
-                    var exceptionCode = GetExceptionCodeFromOutbutXml(outbufXml);
+                    var exceptionCode = GetExceptionCodeFromOutbufXml(outbufXml);
                     if (string.IsNullOrWhiteSpace(exceptionCode)) exceptionCode = result.ToString();
                     throw new MsException(exceptionCode, "Cannot write star card data");
                 }
@@ -159,7 +159,7 @@ namespace QuavoTec.SelfHost.SmartCards
         /// MsgCode with text E7 gives E7. A missing root or element gives an empty string, which
         /// callers replace with the status number.
         /// </summary>
-        private static string GetExceptionCodeFromOutbutXml(StringBuilder outbufXml)
+        private static string GetExceptionCodeFromOutbufXml(StringBuilder outbufXml)
         {
             var doc = new XmlDocument();
             // With XmlResolver set to null, no external resources such as a referenced DTD are
