@@ -113,7 +113,7 @@ namespace QuavoTec.Microservice
         {
             try
             {
-                if (port == 11234 && GetRegistryValue(C_REGISTRY_KEY, "ShortcutGenerated") == "1")
+                if (port == PORT1 && GetRegistryValue(C_REGISTRY_KEY, "ShortcutGenerated") == "1")
                 {
                     return;
                 }

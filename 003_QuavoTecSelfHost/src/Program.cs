@@ -20,7 +20,7 @@ namespace QuavoTec.SelfHost
             // rejected by the default limit.
             var config = new Configurations.ExtendHttpSelfHostConfiguration("https://localhost:" + port)
             {
-                MaxReceivedMessageSize = 2147483647
+                MaxReceivedMessageSize = int.MaxValue
             };
 
             config.Routes.MapHttpRoute(

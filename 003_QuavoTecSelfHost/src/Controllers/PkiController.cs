@@ -52,13 +52,13 @@ namespace QuavoTec.SelfHost.Controllers
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.GetCertificate(dp.LdapServer, dp.LdapPort, dp.LdapCertSearchDN,
                     dp.LdapUser, dp.LdapPassword, dp.CerIssuer, dp.CerSerial);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 HideLdapPassword(dp);
                 LogHelper.LogInfo(new { Action = "GetCertificateEx", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 HideLdapPassword(dp);
                 LogHelper.LogError(new { Action = "GetCertificateEx", Parameter = dp, Result = zresult });
@@ -77,12 +77,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.GetCertificate(dp.CerDirectory);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "GetCertificateByDirectory", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "GetCertificateByDirectory", Parameter = dp, Result = zresult });
             }
@@ -100,12 +100,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.GetCmsIssuer(dp.CmsSignature);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "GetCMSIssuer", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "GetCMSIssuer", Parameter = dp, Result = zresult });
             }
@@ -123,12 +123,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.GetCmsAlgorithmName(dp.CmsSignature);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "GetCMSAlgorithmName", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "GetCMSAlgorithmName", Parameter = dp, Result = zresult });
             }
@@ -146,12 +146,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.GetCmsAlgorithmOid(dp.CmsSignature);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "GetCMSAlgorithmOID", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "GetCMSAlgorithmOID", Parameter = dp, Result = zresult });
             }
@@ -169,12 +169,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.GetCmsSerNum(dp.CmsSignature);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "GetCMSSerNum", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "GetCMSSerNum", Parameter = dp, Result = zresult });
             }
@@ -194,12 +194,12 @@ namespace QuavoTec.SelfHost.Controllers
                 zCrypto.VerifyData(dp.InputDataArray, dp.CmsSignature, dp.SignerCer);
 
                 zresult.ResultData = "verified";
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "VerifyDataBySignerCer", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.ResultData = "not verified";
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "VerifyDataBySignerCer", Parameter = dp, Result = zresult });
@@ -221,13 +221,13 @@ namespace QuavoTec.SelfHost.Controllers
                     dp.LdapUser, dp.LdapPassword);
 
                 zresult.ResultData = "verified";
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 HideLdapPassword(dp);
                 LogHelper.LogInfo(new { Action = "VerifyDataEx", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.ResultData = "not verified";
                 zresult.Exception = ex;
                 HideLdapPassword(dp);
@@ -248,12 +248,12 @@ namespace QuavoTec.SelfHost.Controllers
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.SignData(dp.InputDataArray, dp.CerIssuer, dp.CerSerial,
                     dp.CerSelect, dp.CerInclude, dp.HashOid, dp.Detached);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "SignDataEx", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "SignDataEx", Parameter = dp, Result = zresult });
             }
@@ -271,12 +271,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.CheckCerValidity(dp.Certificate, dp.ValDate).ToString();
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "CheckCerValidity", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.ResultData = false.ToString();
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "CheckCerValidity", Parameter = dp, Result = zresult });
@@ -295,12 +295,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.CheckCerAuthority(dp.EndCer, dp.AuthCer).ToString();
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "CheckCerAuthority", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "CheckCerAuthority", Parameter = dp, Result = zresult });
             }
@@ -318,12 +318,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.VerifyCertificate(dp.Certificate).ToString();
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "VerifyCertificate", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "VerifyCertificate", Parameter = dp, Result = zresult });
             }
@@ -341,13 +341,13 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.EncryptData(dp.InputData, dp.RecipientCert);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 HideInputData(dp);
                 LogHelper.LogInfo(new { Action = "EncryptData", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 HideInputData(dp);
                 LogHelper.LogError(new { Action = "EncryptData", Parameter = dp, Result = zresult });
@@ -366,12 +366,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.DecryptData(dp.EncodedCms);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "DecryptData", Parameter = dp, Result = zresult.Result });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "DecryptData", Parameter = dp, Result = zresult });
             }
@@ -389,12 +389,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 CryptoLib zCrypto = new CryptoLib();
                 zresult.ResultData = zCrypto.ConvBlock4(dp.Block4);
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "ConvBlock4", Parameter = dp, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "ConvBlock4", Parameter = dp, Result = zresult });
             }
@@ -412,12 +412,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 GppPrinter.GppPrinterClass zdevice = new GppPrinter.GppPrinterClass(receipt);
                 zresult.ResultData = zdevice.Print();
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "PrintReceipt", Parameter = receipt, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "PrintReceipt", Parameter = receipt, Result = zresult });
             }

@@ -16,12 +16,12 @@ namespace QuavoTec.SelfHost.Controllers
             {
                 GppPrinter.GppPrinterClass zdevice = new GppPrinter.GppPrinterClass(receipt);
                 zresult.ResultData = zdevice.Print();
-                zresult.Result = 0;
+                zresult.Result = ResultCodes.Success;
                 LogHelper.LogInfo(new { Action = "PrintReceipt", Parameter = receipt, Result = zresult });
             }
             catch (Exception ex)
             {
-                zresult.Result = -1;
+                zresult.Result = ResultCodes.Error;
                 zresult.Exception = ex;
                 LogHelper.LogError(new { Action = "PrintReceipt", Parameter = receipt, Result = zresult });
             }

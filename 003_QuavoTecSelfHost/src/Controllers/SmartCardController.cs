@@ -19,61 +19,61 @@ namespace QuavoTec.SelfHost.Controllers
 
             try
             {
-                if (param.CardGroups.Contains(1))
+                if (param.CardGroups.Contains(SmartCardGroups.Dorratix))
                 {
                     SmartCardResultModelWithStringData starResult = SmartCardStar.ReadFromCard();
-                    if (starResult.Result == 0)
+                    if (starResult.Result == ResultCodes.Success)
                     {
-                        result.ResultData.Add(new SmartCardData(1, "Star"));
+                        result.ResultData.Add(new SmartCardData(SmartCardTypes.Star, "Star"));
                     }
                 }
 
-                if (param.CardGroups.Contains(1))
+                if (param.CardGroups.Contains(SmartCardGroups.Dorratix))
                 {
                     DateTime dtTimeStart = DateTime.Now;
                     SmartCardResultModelWithStringData JaldeZoResult = SmartCardJaldeZo.ReadFromCard();
                     DateTime dtTimeEnd = DateTime.Now;
                     Double milliseconds = (dtTimeEnd - dtTimeStart).TotalMilliseconds;
-                    if (JaldeZoResult.Result == 0 && milliseconds > 50)
+                    if (JaldeZoResult.Result == ResultCodes.Success && milliseconds > 50)
                     {
-                        result.ResultData.Add(new SmartCardData(2, "JaldeZo"));
+                        result.ResultData.Add(new SmartCardData(SmartCardTypes.JaldeZo, "JaldeZo"));
                     }
                 }
 
-                if (param.CardGroups.Contains(2))
+                if (param.CardGroups.Contains(SmartCardGroups.Obvilin))
                 {
                     SmartCardResultModelWithStringListData ObvilinResult = SmartCardObvilin.GetCardList();
-                    if (ObvilinResult.Result == 0 && ObvilinResult.ResultData != null && ObvilinResult.ResultData.Count() > 0)
+                    if (ObvilinResult.Result == ResultCodes.Success && ObvilinResult.ResultData != null && ObvilinResult.ResultData.Count() > 0)
                     {
                         var cardList = ObvilinResult.ResultData;
                         foreach (var cardReader in cardList)
                         {
-                            result.ResultData.Add(new SmartCardData(3, cardReader));
+                            result.ResultData.Add(new SmartCardData(SmartCardTypes.SmartCardGas, cardReader));
                         }
                     }
                 }
 
-                if (param.CardGroups.Contains(2))
+                if (param.CardGroups.Contains(SmartCardGroups.Obvilin))
                 {
                     SmartCardResultModelWithStringListData ObvilinNfcResult = SmartCardObvilinNfc.GetCardList();
-                    if (ObvilinNfcResult.Result == 0 && ObvilinNfcResult.ResultData != null && ObvilinNfcResult.ResultData.Count() > 0)
+                    if (ObvilinNfcResult.Result == ResultCodes.Success && ObvilinNfcResult.ResultData != null && ObvilinNfcResult.ResultData.Count() > 0)
                     {
                         var cardList = ObvilinNfcResult.ResultData;
                         foreach (var cardReader in cardList)
                         {
-                            result.ResultData.Add(new SmartCardData(4, cardReader));
+                            result.ResultData.Add(new SmartCardData(SmartCardTypes.SmartCardGasNfc, cardReader));
                         }
                     }
                 }
 
-                result.Result = 0;
+                result.Result = ResultCodes.Success;
                 result.ExceptionCode = "";
                 result.ExceptionMessage = "";
             }
             catch (Exception ex)
             {
-                result.Result = -1;
-                result.ExceptionCode = "-1";
+                result.Result = ResultCodes.Error;
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ResultData = null;
                 result.ExceptionMessage = ex.Message;
             }
@@ -93,21 +93,21 @@ namespace QuavoTec.SelfHost.Controllers
 
             try
             {
-                if (param.CardType == 1)
+                if (param.CardType == SmartCardTypes.Star)
                 {
-                    result.Result = -1;
+                    result.Result = ResultCodes.Error;
                     result.ResultData = "";
-                    result.ExceptionCode = "2";
-                    result.ExceptionMessage = "Operation is not supported for this card type";
+                    result.ExceptionCode = ErrorCodes.OperationNotSupported;
+                    result.ExceptionMessage = ErrorMessages.OperationNotSupported;
                 }
-                else if (param.CardType == 2)
+                else if (param.CardType == SmartCardTypes.JaldeZo)
                 {
-                    result.Result = -1;
+                    result.Result = ResultCodes.Error;
                     result.ResultData = "";
-                    result.ExceptionCode = "2";
-                    result.ExceptionMessage = "Operation is not supported for this card type";
+                    result.ExceptionCode = ErrorCodes.OperationNotSupported;
+                    result.ExceptionMessage = ErrorMessages.OperationNotSupported;
                 }
-                else if (param.CardType == 3)
+                else if (param.CardType == SmartCardTypes.SmartCardGas)
                 {
                     SmartCardResultModelWithStringData resultObvilin = SmartCardObvilin.GetSerialNumber(param.ReaderName);
 
@@ -116,7 +116,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultObvilin.ExceptionCode;
                     result.ExceptionMessage = resultObvilin.ExceptionMessage;
                 }
-                else if (param.CardType == 4)
+                else if (param.CardType == SmartCardTypes.SmartCardGasNfc)
                 {
                     SmartCardResultModelWithStringData resultObvilinNfc = SmartCardObvilinNfc.GetSerialNumber(param.ReaderName);
 
@@ -128,8 +128,8 @@ namespace QuavoTec.SelfHost.Controllers
             }
             catch (Exception ex)
             {
-                result.Result = -1;
-                result.ExceptionCode = "-1";
+                result.Result = ResultCodes.Error;
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ResultData = null;
                 result.ExceptionMessage = ex.Message;
             }
@@ -149,7 +149,7 @@ namespace QuavoTec.SelfHost.Controllers
 
             try
             {
-                if (param.CardType == 1)
+                if (param.CardType == SmartCardTypes.Star)
                 {
                     SmartCardResultModelWithStringData resultStar = SmartCardStar.ReadFromCard();
 
@@ -158,7 +158,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultStar.ExceptionCode;
                     result.ExceptionMessage = resultStar.ExceptionMessage;
                 }
-                else if (param.CardType == 2)
+                else if (param.CardType == SmartCardTypes.JaldeZo)
                 {
                     SmartCardResultModelWithStringData resultJaldeZo = SmartCardJaldeZo.ReadFromCard();
 
@@ -167,7 +167,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultJaldeZo.ExceptionCode;
                     result.ExceptionMessage = resultJaldeZo.ExceptionMessage;
                 }
-                else if (param.CardType == 3)
+                else if (param.CardType == SmartCardTypes.SmartCardGas)
                 {
                     SmartCardResultModelWithStringData resultObvilin = SmartCardObvilin.ReadFromCard(param.ReaderName);
 
@@ -176,7 +176,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultObvilin.ExceptionCode;
                     result.ExceptionMessage = resultObvilin.ExceptionMessage;
                 }
-                else if (param.CardType == 4)
+                else if (param.CardType == SmartCardTypes.SmartCardGasNfc)
                 {
                     SmartCardResultModelWithStringData resultObvilinNfc = SmartCardObvilinNfc.ReadFromCard(param.ReaderName);
 
@@ -188,8 +188,8 @@ namespace QuavoTec.SelfHost.Controllers
             }
             catch (Exception ex)
             {
-                result.Result = -1;
-                result.ExceptionCode = "-1";
+                result.Result = ResultCodes.Error;
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ResultData = null;
                 result.ExceptionMessage = ex.Message;
             }
@@ -209,9 +209,9 @@ namespace QuavoTec.SelfHost.Controllers
 
             try
             {
-                if (param == null || param.Data == null) throw new MsException("5", "Data is null");
+                if (param == null || param.Data == null) throw new MsException(ErrorCodes.DataIsNull, ErrorMessages.DataIsNull);
 
-                if (param.CardType == 1)
+                if (param.CardType == SmartCardTypes.Star)
                 {
                     SmartCardResultModelWithStringData resultStar = SmartCardStar.WriteToCard(param.Data);
 
@@ -219,7 +219,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultStar.ExceptionCode;
                     result.ExceptionMessage = resultStar.ExceptionMessage;
                 }
-                else if (param.CardType == 2)
+                else if (param.CardType == SmartCardTypes.JaldeZo)
                 {
                     SmartCardResultModelWithStringData resultJaldeZo = SmartCardJaldeZo.WriteToCard(param.Data);
 
@@ -227,7 +227,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultJaldeZo.ExceptionCode;
                     result.ExceptionMessage = resultJaldeZo.ExceptionMessage;
                 }
-                else if (param.CardType == 3)
+                else if (param.CardType == SmartCardTypes.SmartCardGas)
                 {
                     SmartCardResultModelWithStringData resultObvilin = SmartCardObvilin.WriteToCard(false, param.ReaderName, param.SerialNumber, param.Data.Split(','), false);
 
@@ -235,7 +235,7 @@ namespace QuavoTec.SelfHost.Controllers
                     result.ExceptionCode = resultObvilin.ExceptionCode;
                     result.ExceptionMessage = resultObvilin.ExceptionMessage;
                 }
-                else if (param.CardType == 4)
+                else if (param.CardType == SmartCardTypes.SmartCardGasNfc)
                 {
                     SmartCardResultModelWithStringData resultObvilinNfc = SmartCardObvilinNfc.WriteToCard(false, param.ReaderName, param.SerialNumber, param.Data.Split(','), false);
 
@@ -246,14 +246,14 @@ namespace QuavoTec.SelfHost.Controllers
             }
             catch (MsException ex)
             {
-                result.Result = -1;
+                result.Result = ResultCodes.Error;
                 result.ExceptionCode = ex.Code;
                 result.ExceptionMessage = ex.Message;
             }
             catch (Exception ex)
             {
-                result.Result = -1;
-                result.ExceptionCode = "-1";
+                result.Result = ResultCodes.Error;
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
 

@@ -24,7 +24,7 @@ namespace QuavoTec.SelfHost.Helpers
 			
 			try
 			{
-				if (res.Result == 0)
+				if (res.Result == ResultCodes.Success)
 				{
 					Log.Info(new {methodName, param, res});
 				}

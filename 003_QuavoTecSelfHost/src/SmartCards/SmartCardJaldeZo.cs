@@ -27,7 +27,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -50,7 +50,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;

@@ -67,7 +67,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -92,7 +92,7 @@ namespace QuavoTec.SelfHost.SmartCards
                     var resultCardList = GetCardList();
                     if (resultCardList.Result == MicroserviceUtils.SUCCESS_RESULT && resultCardList.ResultData != null && resultCardList.ResultData.Count > 0)
                     { reader_name = resultCardList.ResultData[0]; }
-                    else throw new MsException("1", "Reader not found");
+                    else throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                 }
                 // The inner try has no catch. An exception from Connect or SerialNumber still runs
                 // Disconnect, then reaches the outer handlers, which clear ResultData and report
@@ -126,7 +126,7 @@ namespace QuavoTec.SelfHost.SmartCards
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
                 result.ResultData = "";
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -151,7 +151,7 @@ namespace QuavoTec.SelfHost.SmartCards
                     var resultCardList = GetCardList();
                     if (resultCardList.Result == MicroserviceUtils.SUCCESS_RESULT && resultCardList.ResultData != null && resultCardList.ResultData.Count > 0)
                     { reader_name = resultCardList.ResultData[0]; }
-                    else throw new MsException("1", "Reader not found");
+                    else throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                 }
                 var smartCardGas = new SmartCard.SmartCardGas();                
                 try
@@ -183,7 +183,7 @@ namespace QuavoTec.SelfHost.SmartCards
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
                 result.ResultData = "";
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -227,14 +227,14 @@ namespace QuavoTec.SelfHost.SmartCards
                                     isThereCardFound = true;
                                 }
                             }
-                            if (!isThereCardFound) throw new MsException("1", "Reader not found");
+                            if (!isThereCardFound) throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                         }
                         else
                         {
                             reader_name = resultCardList.ResultData[0];
                         }
                     }
-                    else throw new MsException("1", "Reader not found");
+                    else throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                 }
 
                 // A named reader skips the serial comparison. reader_name is used as given, and
@@ -274,7 +274,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;

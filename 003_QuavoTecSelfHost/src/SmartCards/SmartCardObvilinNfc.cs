@@ -30,7 +30,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -58,11 +58,11 @@ namespace QuavoTec.SelfHost.SmartCards
                     // still sees code 1, Reader not found.
                     if (resultCardList.Result == MicroserviceUtils.SUCCESS_RESULT && resultCardList.ResultData != null && resultCardList.ResultData.Count > 0)
                     { reader_name = resultCardList.ResultData[0]; }
-                    else throw new MsException("1", "Reader not found");
+                    else throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                 }
                 // Result is set before the library call, so only a throw from that call moves it
                 // to failure and clears ResultData to an empty string.
-                result.Result = 0;
+                result.Result = MicroserviceUtils.SUCCESS_RESULT;
                 result.ResultData = SmartCardGasNfcIxrolio.SmartCardGasNfc.GetSerialNumber(reader_name);
             }
             catch (MsException ex)
@@ -76,7 +76,7 @@ namespace QuavoTec.SelfHost.SmartCards
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
                 result.ResultData = "";
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -102,11 +102,11 @@ namespace QuavoTec.SelfHost.SmartCards
                     var resultCardList = GetCardList();
                     if (resultCardList.Result == MicroserviceUtils.SUCCESS_RESULT && resultCardList.ResultData != null && resultCardList.ResultData.Count > 0)
                     { reader_name = resultCardList.ResultData[0]; }
-                    else throw new MsException("1", "Reader not found");
+                    else throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                 }
                 string[] filesList = SmartCardGasNfcIxrolio.SmartCardGasNfc.ReadFiles(reader_name);
                 result.ResultData = string.Join(",", filesList);
-                result.Result = 0;
+                result.Result = MicroserviceUtils.SUCCESS_RESULT;
 
             }
             catch (MsException ex)
@@ -120,7 +120,7 @@ namespace QuavoTec.SelfHost.SmartCards
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
                 result.ResultData = "";
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;
@@ -161,18 +161,18 @@ namespace QuavoTec.SelfHost.SmartCards
                                     isThereCardFound = true;
                                 }
                             }
-                            if (!isThereCardFound) throw new MsException("1", "Reader not found");
+                            if (!isThereCardFound) throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                         }
                         else
                         {
                             reader_name = resultCardList.ResultData[0];
                         }
                     }
-                    else throw new MsException("1", "Reader not found");
+                    else throw new MsException(ErrorCodes.ReaderNotFound, ErrorMessages.ReaderNotFound);
                 }
                 // Copy mode is rejected only after a reader is chosen. With no reader at all, the
                 // caller gets code 1, not code 2.
-                if (isForCopyCard) throw new MsException("2", "Operation is not supported for this card type");
+                if (isForCopyCard) throw new MsException(ErrorCodes.OperationNotSupported, ErrorMessages.OperationNotSupported);
                 SmartCardGasNfcIxrolio.SmartCardGasNfc.WriteFiles(reader_name, files);
                 result.Result = MicroserviceUtils.SUCCESS_RESULT;
             }
@@ -185,7 +185,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 result.Result = MicroserviceUtils.FAILURE_RESULT;
-                result.ExceptionCode = "-1";
+                result.ExceptionCode = ErrorCodes.SystemError;
                 result.ExceptionMessage = ex.Message;
             }
             return result;

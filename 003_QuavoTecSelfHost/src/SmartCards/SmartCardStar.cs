@@ -29,7 +29,7 @@ namespace QuavoTec.SelfHost.SmartCards
                 // "3".
                 var result = StarDLLWrapper.StarDLL_GetDLLVersion(dllVersionBuilder);
                 if (result != MicroserviceUtils.SUCCESS_RESULT)
-                    throw new MsException(result.ToString(), "Cannot read star dll version");
+                    throw new MsException(result.ToString(), ErrorMessages.CannotReadStarDllVersion);
                 resultModel.Result = MicroserviceUtils.SUCCESS_RESULT;
                 resultModel.ResultData = dllVersionBuilder.ToString();
             }
@@ -42,7 +42,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 resultModel.Result = MicroserviceUtils.FAILURE_RESULT;
-                resultModel.ExceptionCode = "-1";
+                resultModel.ExceptionCode = ErrorCodes.SystemError;
                 resultModel.ExceptionMessage = ex.Message;
             }
             return resultModel;
@@ -60,7 +60,7 @@ namespace QuavoTec.SelfHost.SmartCards
             {
                 var result = StarDLLWrapper.StarDLL_SetCardReaderPort(iComport);
                 if (result != MicroserviceUtils.SUCCESS_RESULT)
-                    throw new MsException(result.ToString(), "Cannot set star port");
+                    throw new MsException(result.ToString(), ErrorMessages.CannotSetStarPort);
                 resultModel.Result = MicroserviceUtils.SUCCESS_RESULT;
             }
             catch (MsException ex)
@@ -72,7 +72,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 resultModel.Result = MicroserviceUtils.FAILURE_RESULT;
-                resultModel.ExceptionCode = "-1";
+                resultModel.ExceptionCode = ErrorCodes.SystemError;
                 resultModel.ExceptionMessage = ex.Message;
             }
             return resultModel;
@@ -95,7 +95,7 @@ namespace QuavoTec.SelfHost.SmartCards
                     // throw, and the general catch then reports code -1 with the parser's message.
                     var exceptionCode = GetExceptionCodeFromOutbufXml(outbufXml);
                     if (string.IsNullOrWhiteSpace(exceptionCode)) exceptionCode = result.ToString();
-                    throw new MsException(exceptionCode, "Cannot read star card data");
+                    throw new MsException(exceptionCode, ErrorMessages.CannotReadStarCardData);
                 }
 
                 resultModel.Result = MicroserviceUtils.SUCCESS_RESULT;
@@ -110,7 +110,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 resultModel.Result = MicroserviceUtils.FAILURE_RESULT;
-                resultModel.ExceptionCode = "-1";
+                resultModel.ExceptionCode = ErrorCodes.SystemError;
                 resultModel.ExceptionMessage = ex.Message;
             }
             return resultModel;
@@ -133,7 +133,7 @@ namespace QuavoTec.SelfHost.SmartCards
                 {
                     var exceptionCode = GetExceptionCodeFromOutbufXml(outbufXml);
                     if (string.IsNullOrWhiteSpace(exceptionCode)) exceptionCode = result.ToString();
-                    throw new MsException(exceptionCode, "Cannot write star card data");
+                    throw new MsException(exceptionCode, ErrorMessages.CannotWriteStarCardData);
                 }
 
                 resultModel.Result = MicroserviceUtils.SUCCESS_RESULT;
@@ -148,7 +148,7 @@ namespace QuavoTec.SelfHost.SmartCards
             catch (Exception ex)
             {
                 resultModel.Result = MicroserviceUtils.FAILURE_RESULT;
-                resultModel.ExceptionCode = "-1";
+                resultModel.ExceptionCode = ErrorCodes.SystemError;
                 resultModel.ExceptionMessage = ex.Message;
             }
             return resultModel;
