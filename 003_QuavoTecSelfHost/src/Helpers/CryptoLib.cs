@@ -21,19 +21,19 @@ namespace QuavoTec.SelfHost.Helpers
 			string path = "LDAP://" + ldapServer + ":" + ldapPort + "/" + ldapCertSearchDn;
 			var ldap = ldapUser == "null" || ldapPassword == "null" ? new DirectoryEntry(path) : new DirectoryEntry(path, ldapUser, ldapPassword);
 			ldap.AuthenticationType = AuthenticationTypes.None;
-			DirectorySearcher src = new DirectorySearcher(ldap);
-			src.PropertiesToLoad.Add("userCertificate");
-			src.Filter = "(&(objectClass=user)(attributeCertificateAttribute=Issuer=" + EscapeLdapFilterValue(cerIssuer) + ")(attributeCertificateAttribute=serialNumber=" + EscapeLdapFilterValue(cerSerial.ToLower()) + "))";
-			src.PageSize = 30000;
-			SearchResultCollection searchResults = src.FindAll();
+			DirectorySearcher searcher = new DirectorySearcher(ldap);
+			searcher.PropertiesToLoad.Add("userCertificate");
+			searcher.Filter = "(&(objectClass=user)(attributeCertificateAttribute=Issuer=" + EscapeLdapFilterValue(cerIssuer) + ")(attributeCertificateAttribute=serialNumber=" + EscapeLdapFilterValue(cerSerial.ToLower()) + "))";
+			searcher.PageSize = 30000;
+			SearchResultCollection searchResults = searcher.FindAll();
 			foreach (SearchResult searchResult in searchResults)
 			{
 				if (searchResult.Properties.Contains("userCertificate"))
 				{
-					var matches = (byte[])searchResult.Properties["userCertificate"][0];
-					if (matches != null)
+					var certificateBytes = (byte[])searchResult.Properties["userCertificate"][0];
+					if (certificateBytes != null)
 					{
-						result = Convert.ToBase64String(matches);
+						result = Convert.ToBase64String(certificateBytes);
 					}
 				}
 			}
@@ -121,8 +121,8 @@ namespace QuavoTec.SelfHost.Helpers
 			string signerCerChanged = signerCer;
 			signerCerChanged = signerCerChanged.Replace("-----BEGIN CERTIFICATE-----", "");
 			signerCerChanged = signerCerChanged.Replace("-----END CERTIFICATE-----", "");
-			var cer2 = new X509Certificate2(Encoding.ASCII.GetBytes(signerCerChanged));
-			X509Certificate2Collection certificateCollection = new X509Certificate2Collection(cer2);
+			var signerCertificate = new X509Certificate2(Encoding.ASCII.GetBytes(signerCerChanged));
+			X509Certificate2Collection certificateCollection = new X509Certificate2Collection(signerCertificate);
 			signedCms.CheckSignature(certificateCollection, true);
 		}
 		
@@ -137,8 +137,8 @@ namespace QuavoTec.SelfHost.Helpers
 			string cerIssuer = ((X509IssuerSerial)signerInfos[0].SignerIdentifier.Value).IssuerName;
 			string cerSerial = ((X509IssuerSerial)signerInfos[0].SignerIdentifier.Value).SerialNumber.ToLower();
 			string signerCer = GetCertificate(ldapServer, ldapPort, ldapCertSearchDn, ldapUser, ldapPassword, cerIssuer, cerSerial);
-			var cer2 = new X509Certificate2(Encoding.ASCII.GetBytes(signerCer));
-			X509Certificate2Collection certificateCollection = new X509Certificate2Collection(cer2);
+			var signerCertificate = new X509Certificate2(Encoding.ASCII.GetBytes(signerCer));
+			X509Certificate2Collection certificateCollection = new X509Certificate2Collection(signerCertificate);
 			signedCms.CheckSignature(certificateCollection, true);
 		}
 		
@@ -164,18 +164,15 @@ namespace QuavoTec.SelfHost.Helpers
 			SignedCms signedCms = new SignedCms(contentInfo, detachedBool);
 			X509Certificate2 cert = null;
 			
-			CmsSigner cmsSgnr;
+			CmsSigner cmsSigner;
 			try
 			{
 				if (cerSelect == 1)
 				{
 					var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 					store.Open(OpenFlags.ReadOnly);
-					X509Certificate2Enumerator enumerator;
-					enumerator = store.Certificates.GetEnumerator();
-					while (enumerator.MoveNext())
+					foreach (X509Certificate2 current in store.Certificates)
 					{
-						X509Certificate2 current = enumerator.Current;
 						if (current.Issuer == cerIssuer && string.Equals(current.SerialNumber, cerSerial, StringComparison.CurrentCultureIgnoreCase))
 						{
 							cert = current;
@@ -185,11 +182,11 @@ namespace QuavoTec.SelfHost.Helpers
 
 					if (cert == null)
 						throw new Exception();
-					cmsSgnr = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber, cert);
+					cmsSigner = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber, cert);
 				}
 				else
 				{
-					cmsSgnr = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber);
+					cmsSigner = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber);
 				}
 			}
 			catch
@@ -197,30 +194,28 @@ namespace QuavoTec.SelfHost.Helpers
 				throw new Exception("Sertifikat tapılmadı");
 			}
 			
-			Pkcs9SigningTime st = new Pkcs9SigningTime(DateTime.Now);
-			cmsSgnr.SignedAttributes.Add(st);
-			cmsSgnr.DigestAlgorithm = new Oid(algorithmName);
+			Pkcs9SigningTime signingTime = new Pkcs9SigningTime(DateTime.Now);
+			cmsSigner.SignedAttributes.Add(signingTime);
+			cmsSigner.DigestAlgorithm = new Oid(algorithmName);
 
 			switch (cerInclude)
 			{
 				case 0:
-					cmsSgnr.IncludeOption = X509IncludeOption.None;
+					cmsSigner.IncludeOption = X509IncludeOption.None;
 					break;
 				case 1:
-					cmsSgnr.IncludeOption = X509IncludeOption.ExcludeRoot;
+					cmsSigner.IncludeOption = X509IncludeOption.ExcludeRoot;
 					break;
 				case 2:
-					cmsSgnr.IncludeOption = X509IncludeOption.EndCertOnly;
+					cmsSigner.IncludeOption = X509IncludeOption.EndCertOnly;
 					break;
 				case 3:
-					cmsSgnr.IncludeOption = X509IncludeOption.WholeChain;
+					cmsSigner.IncludeOption = X509IncludeOption.WholeChain;
 					break;
 			}
 
-			signedCms.ComputeSignature(cmsSgnr, false);
+			signedCms.ComputeSignature(cmsSigner, false);
 			byte[] encodedMessage = signedCms.Encode();
-			var seq = new SignedCms();
-			seq.Decode(encodedMessage);
 
 			return Convert.ToBase64String(encodedMessage);
 		}
@@ -230,11 +225,9 @@ namespace QuavoTec.SelfHost.Helpers
 			string certificateChanged = certificate;
 			certificateChanged = certificateChanged.Replace("-----BEGIN CERTIFICATE-----", "");
 			certificateChanged = certificateChanged.Replace("-----END CERTIFICATE-----", "");
-			X509Certificate cert2 = new X509Certificate(Convert.FromBase64String(certificateChanged));
-			string x = cert2.GetExpirationDateString();
-			string y = cert2.GetEffectiveDateString();
-			DateTime expDate = Convert.ToDateTime(x);
-			DateTime effDate = Convert.ToDateTime(y);
+			X509Certificate cert = new X509Certificate(Convert.FromBase64String(certificateChanged));
+			DateTime expDate = Convert.ToDateTime(cert.GetExpirationDateString());
+			DateTime effDate = Convert.ToDateTime(cert.GetEffectiveDateString());
 			if (valDate >= effDate && valDate <= expDate)
 			{
 				return true;
@@ -280,8 +273,7 @@ namespace QuavoTec.SelfHost.Helpers
 				}
 			};
 			x509Chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
-			X509Chain chain = x509Chain;
-			return chain.Build(certificate2);
+			return x509Chain.Build(certificate2);
 		}
 		
 		public string EncryptData(string inputData, string recipientCert)
