@@ -200,9 +200,9 @@ namespace QuavoTec.Microservice
                 {
                     if (regKey != null)
                     {
-                        var oo = regKey.GetValue(valueName);
-                        if (oo != null)
-                            retval = oo.ToString();
+                        var value = regKey.GetValue(valueName);
+                        if (value != null)
+                            retval = value.ToString();
                     }
                 }
             }
@@ -226,7 +226,7 @@ namespace QuavoTec.Microservice
                 {
                     if (regKey != null)
                     {
-                        regKey.SetValue("ShortcutGenerated", valueData);
+                        regKey.SetValue(valueName, valueData);
                     }
                 }
             }
