@@ -109,7 +109,7 @@ namespace Tests
             Assert.Equal(new[] { "SearchForNewUser" }, shown);
             Assert.Equal(new[] { "daemon" }, Shown);
 
-            Dialogs.Answer(() => Menu("yeniToolStripMenuItem"), f =>
+            Dialogs.Answer(() => Menu("miSearch"), f =>
             {
                 Find(f, "tbUserName").Text = "root";
                 ((Button)Find(f, "btnCancel")).PerformClick();
@@ -181,7 +181,7 @@ namespace Tests
         public void Remove_port_drops_the_selected_users_port()
         {
             Grid.CurrentCell = Grid.Rows[Shown.IndexOf("alice")].Cells["Name"];
-            Menu("redaktəToolStripMenuItem");
+            Menu("miRemovePort");
             Assert.Null(Registry.LocalMachine.OpenSubKey(Settings + "alice"));
             Assert.Equal(new[] { "bob" }, Shown);
         }

@@ -36,10 +36,10 @@ namespace QuavoTec.PortManagement
             this.miExit = new System.Windows.Forms.ToolStripMenuItem();
             this.istifadəçiPortlarıToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.siyahıToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.yeniToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.miSearch = new System.Windows.Forms.ToolStripMenuItem();
             this.topluYeniToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.redaktəToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.silToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.miRemovePort = new System.Windows.Forms.ToolStripMenuItem();
+            this.miPrintList = new System.Windows.Forms.ToolStripMenuItem();
             this.köməkToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.miAbout = new System.Windows.Forms.ToolStripMenuItem();
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
@@ -94,10 +94,10 @@ namespace QuavoTec.PortManagement
             // 
             this.istifadəçiPortlarıToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.siyahıToolStripMenuItem,
-            this.yeniToolStripMenuItem,
+            this.miSearch,
             this.topluYeniToolStripMenuItem,
-            this.redaktəToolStripMenuItem,
-            this.silToolStripMenuItem});
+            this.miRemovePort,
+            this.miPrintList});
             this.istifadəçiPortlarıToolStripMenuItem.Name = "istifadəçiPortlarıToolStripMenuItem";
             this.istifadəçiPortlarıToolStripMenuItem.Size = new System.Drawing.Size(107, 20);
             this.istifadəçiPortlarıToolStripMenuItem.Text = "İstifadəçi portları";
@@ -110,13 +110,13 @@ namespace QuavoTec.PortManagement
             this.siyahıToolStripMenuItem.Text = "Siyahını göstər";
             this.siyahıToolStripMenuItem.Click += new System.EventHandler(this.siyahıToolStripMenuItem_Click);
             // 
-            // yeniToolStripMenuItem
+            // miSearch
             // 
-            this.yeniToolStripMenuItem.Image = ((System.Drawing.Image)(resources.GetObject("yeniToolStripMenuItem.Image")));
-            this.yeniToolStripMenuItem.Name = "yeniToolStripMenuItem";
-            this.yeniToolStripMenuItem.Size = new System.Drawing.Size(173, 22);
-            this.yeniToolStripMenuItem.Text = "Axtarış";
-            this.yeniToolStripMenuItem.Click += new System.EventHandler(this.yeniToolStripMenuItem_Click);
+            this.miSearch.Image = ((System.Drawing.Image)(resources.GetObject("miSearch.Image")));
+            this.miSearch.Name = "miSearch";
+            this.miSearch.Size = new System.Drawing.Size(173, 22);
+            this.miSearch.Text = "Axtarış";
+            this.miSearch.Click += new System.EventHandler(this.miSearch_Click);
             // 
             // topluYeniToolStripMenuItem
             // 
@@ -126,21 +126,21 @@ namespace QuavoTec.PortManagement
             this.topluYeniToolStripMenuItem.Text = "Port təyin etmək";
             this.topluYeniToolStripMenuItem.Click += new System.EventHandler(this.topluYeniToolStripMenuItem_Click);
             // 
-            // redaktəToolStripMenuItem
+            // miRemovePort
             // 
-            this.redaktəToolStripMenuItem.Image = ((System.Drawing.Image)(resources.GetObject("redaktəToolStripMenuItem.Image")));
-            this.redaktəToolStripMenuItem.Name = "redaktəToolStripMenuItem";
-            this.redaktəToolStripMenuItem.Size = new System.Drawing.Size(173, 22);
-            this.redaktəToolStripMenuItem.Text = "Portu ləğv etmək";
-            this.redaktəToolStripMenuItem.Click += new System.EventHandler(this.redaktəToolStripMenuItem_Click);
+            this.miRemovePort.Image = ((System.Drawing.Image)(resources.GetObject("miRemovePort.Image")));
+            this.miRemovePort.Name = "miRemovePort";
+            this.miRemovePort.Size = new System.Drawing.Size(173, 22);
+            this.miRemovePort.Text = "Portu ləğv etmək";
+            this.miRemovePort.Click += new System.EventHandler(this.miRemovePort_Click);
             // 
-            // silToolStripMenuItem
+            // miPrintList
             // 
-            this.silToolStripMenuItem.Image = ((System.Drawing.Image)(resources.GetObject("silToolStripMenuItem.Image")));
-            this.silToolStripMenuItem.Name = "silToolStripMenuItem";
-            this.silToolStripMenuItem.Size = new System.Drawing.Size(173, 22);
-            this.silToolStripMenuItem.Text = "Siyahını çap etmək";
-            this.silToolStripMenuItem.Click += new System.EventHandler(this.silToolStripMenuItem_Click);
+            this.miPrintList.Image = ((System.Drawing.Image)(resources.GetObject("miPrintList.Image")));
+            this.miPrintList.Name = "miPrintList";
+            this.miPrintList.Size = new System.Drawing.Size(173, 22);
+            this.miPrintList.Text = "Siyahını çap etmək";
+            this.miPrintList.Click += new System.EventHandler(this.miPrintList_Click);
             // 
             // köməkToolStripMenuItem
             // 
@@ -203,7 +203,7 @@ namespace QuavoTec.PortManagement
             this.sbSearch.Text = "      Axtarış      ";
             this.sbSearch.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageAboveText;
             this.sbSearch.ToolTipText = "Axtarış";
-            this.sbSearch.Click += new System.EventHandler(this.sbVerify_Click);
+            this.sbSearch.Click += new System.EventHandler(this.sbSearch_Click);
             // 
             // sbDefinePortForUser
             // 
@@ -330,10 +330,10 @@ namespace QuavoTec.PortManagement
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem istifadəçiPortlarıToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem siyahıToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem yeniToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem miSearch;
         private System.Windows.Forms.ToolStripMenuItem topluYeniToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem redaktəToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem silToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem miRemovePort;
+        private System.Windows.Forms.ToolStripMenuItem miPrintList;
         private System.Windows.Forms.StatusStrip statusStrip1;
         private System.Windows.Forms.Panel panel1;
         private UCUsersPorts ucUsersPorts1;

@@ -118,7 +118,7 @@ namespace QuavoTec.PortManagement
 
         }
 
-        private void sbVerify_Click(object sender, EventArgs e)
+        private void sbSearch_Click(object sender, EventArgs e)
         {
             Search();
         }
@@ -163,7 +163,7 @@ namespace QuavoTec.PortManagement
             ShowList();
         }
 
-        private void yeniToolStripMenuItem_Click(object sender, EventArgs e)
+        private void miSearch_Click(object sender, EventArgs e)
         {
             Search();
         }
@@ -173,12 +173,12 @@ namespace QuavoTec.PortManagement
             AddPortForAllUsers();
         }
 
-        private void redaktəToolStripMenuItem_Click(object sender, EventArgs e)
+        private void miRemovePort_Click(object sender, EventArgs e)
         {
             RemovePort();
         }
 
-        private void silToolStripMenuItem_Click(object sender, EventArgs e)
+        private void miPrintList_Click(object sender, EventArgs e)
         {
             PrintList();
         }

@@ -75,21 +75,17 @@ namespace QuavoTec.PortManagement.BLL
 
         public static int GetFirstAvailablePort(int startPort)
         {
-            int currentPort = startPort;
-            int newPortParameter = 99;
+            int portCount = 99;
 
             IPGlobalProperties ipGlobalProperties = IPGlobalProperties.GetIPGlobalProperties();
             IPEndPoint[] ipEndPoints = ipGlobalProperties.GetActiveTcpListeners();
 
             List<int> usedPorts = ipEndPoints.Select(p => p.Port).ToList();
             
-            int firstAvailablePort = 0;
             // Scans 99 ports, startPort to startPort + 98: for start 11235 with listeners on 11235
             // and 11236 the result is 11237, and 0 when all 99 are in use. Ports that are recorded
             // but not listening count as free.
-            firstAvailablePort = Enumerable.Range(currentPort, newPortParameter).Where(port => !usedPorts.Contains(port)).FirstOrDefault();
-            
-            return firstAvailablePort;
+            return Enumerable.Range(startPort, portCount).Where(port => !usedPorts.Contains(port)).FirstOrDefault();
         }
 
         public static void OpenPortForUser(SystemUser user)

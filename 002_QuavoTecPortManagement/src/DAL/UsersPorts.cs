@@ -78,9 +78,9 @@ namespace QuavoTec.PortManagement.DAL
 
             SelectQuery query = new SelectQuery("Win32_UserAccount");
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-            foreach (ManagementObject envVar in searcher.Get())
+            foreach (ManagementObject userAccount in searcher.Get())
             {
-                result.Add(new SystemUser { Name = envVar["Name"].ToString(), Domain = envVar["Domain"].ToString() });
+                result.Add(new SystemUser { Name = userAccount["Name"].ToString(), Domain = userAccount["Domain"].ToString() });
             }
 
             return result;

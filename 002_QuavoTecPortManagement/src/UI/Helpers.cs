@@ -14,8 +14,8 @@ namespace QuavoTec.PortManagement.UI
             grid.ColumnHeadersHeight = 50;
             grid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             grid.ColumnHeadersDefaultCellStyle.BackColor = SystemColors.Window;
-            var _font = grid.ColumnHeadersDefaultCellStyle.Font;
-            grid.ColumnHeadersDefaultCellStyle.Font = new Font(_font.Name, _font.Size, FontStyle.Bold);
+            var headerFont = grid.ColumnHeadersDefaultCellStyle.Font;
+            grid.ColumnHeadersDefaultCellStyle.Font = new Font(headerFont.Name, headerFont.Size, FontStyle.Bold);
             grid.BackgroundColor = SystemColors.Window;
             grid.BorderStyle = BorderStyle.Fixed3D;
         }
