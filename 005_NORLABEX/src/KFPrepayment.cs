@@ -77,28 +77,21 @@ namespace NORLABEX
         }
         public string getReturnToken(string meterNo, string Sgc, int tarrifIndex, int keyVersion, int keyExpiredTime, long keyNo, string Token)
         {
-            
-            string[] outReturnToken = new string[1];
             StringBuilder sb = new StringBuilder("");
-            int result = KF_EasePro.ImplTokens.ImplKFgetReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, Token, sb);
-            outReturnToken[0] = sb.ToString();
-            return outReturnToken[0];
+            KF_EasePro.ImplTokens.ImplKFgetReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, Token, sb);
+            return sb.ToString();
         }
         public string resolveReturnToken(string meterNo, string Sgc, int tarrifIndex, int keyVersion, int keyExpiredTime, long keyNo, string Token)
         {
-            string[] outReturnToken = new string[1];
             StringBuilder sb = new StringBuilder("");
-            int result = KF_EasePro.ImplTokens.ImplKFgetReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, Token, sb);
-            outReturnToken[0] = sb.ToString();
-            return outReturnToken[0];
+            KF_EasePro.ImplTokens.ImplKFgetReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, Token, sb);
+            return sb.ToString();
         }
         public string decryptReturnToken(string meterNo, string Sgc, int tarrifIndex, int keyVersion, int keyExpiredTime, long keyNo, string Token)
         {
-            string[] outReturnToken = new string[1];
             StringBuilder sb = new StringBuilder("");
-            int result = KF_EasePro.ImplTokens.ImplKFgetReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, Token, sb);
-            outReturnToken[0] = sb.ToString();
-            return outReturnToken[0];
+            KF_EasePro.ImplTokens.ImplKFgetReturnToken(meterNo, Sgc, tarrifIndex, keyVersion, keyExpiredTime, keyNo, Token, sb);
+            return sb.ToString();
         }
         public string getTestToken(int manufacturingID, int control)
         {
@@ -130,8 +123,7 @@ namespace NORLABEX
         public string encryptSmartCardReturnData(int answerToReset, int binaryPattern, int version, string meterID, string customerID, string utilityID, long sanctionedLoad, int meterType,
             int lastRechargeAmount, string lastRechargeDate, string lastTransactionID, string cardType, string pwdData, int TokenTotalNumber, string[] tokens)
         {
-            string data;
-            data = "";
+            string data = "";
             data += Util.hexStrToStr(Util.fullWith(binaryPattern.ToString("X"), '0', 4, true));
             data += Util.hexStrToStr(Util.fullWith(version.ToString("X"), '0', 2, true));
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(meterID.Trim(), '0', 20, true)));
@@ -151,14 +143,11 @@ namespace NORLABEX
             data += Util.getNRndChar(6);
 
             StringBuilder sbtoken = new StringBuilder();
-            string s_return;
             for (int i = 0; i < TokenTotalNumber; i++)
             {
                 sbtoken.Append(Util.hexStrToStr(tokens[i]));
             }
-            s_return = sbtoken.ToString();
-
-            data += s_return;
+            data += sbtoken.ToString();
             data += Util.fullWithStr("", Util.hexStrToStr("FF"), 256 - (TokenTotalNumber * 10), true);
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(meterID.Trim(), '0', 40, true)));
             data += Util.reverseStr(Util.hexStrToStr(Util.fullWith(customerID.Trim(), '0', 40, true)));
@@ -167,8 +156,8 @@ namespace NORLABEX
             data += Util.hexStrToStr(pwdData.Substring(0, 12));
             data += Util.CS_2Byte(data.Substring(data.Length - 6, 6));
             data += Util.fullWithStr("", Util.hexStrToStr("FF"), 40, true);
-            string CC = Util.getPSCPwd(pwdData.Substring(0, 12));
-            data = Util.getICCardKey(data, CC);
+            string cardKey = Util.getPSCPwd(pwdData.Substring(0, 12));
+            data = Util.getICCardKey(data, cardKey);
             return Util.strToHexStr(data).ToUpper();
         }
 
@@ -178,7 +167,6 @@ namespace NORLABEX
         }
         public static void main(String[] args)
         {
-            KFPrepayment meth = new KFPrepayment();
             System.Console.WriteLine(" ==>" + 16);
         }
     }

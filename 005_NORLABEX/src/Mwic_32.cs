@@ -41,45 +41,45 @@ namespace NORLABEX
         public static extern Int16 sam_slt_protocol(Int32 icdev, Int16 cardnumber, Int16 len, string send_cmd, IntPtr rlen, string rece_cmd);
         public static byte[] ReadCard()
         {
-            byte[] b = new byte[1024];
+            byte[] data = new byte[1024];
             int status = -1;
             
             try
             {
                 int icdev = Mwic_32.ic_usbinit();
-                IntPtr intptr = Marshal.AllocHGlobal(1024);
-                status = Mwic_32.srd_4428(icdev, (short)0, (short)1024, intptr);
-                Marshal.Copy(intptr, b, 0, 1024);
-                Marshal.FreeHGlobal(intptr);
+                IntPtr buffer = Marshal.AllocHGlobal(1024);
+                status = Mwic_32.srd_4428(icdev, 0, 1024, buffer);
+                Marshal.Copy(buffer, data, 0, 1024);
+                Marshal.FreeHGlobal(buffer);
                 Mwic_32.ic_exit(icdev);
             }
             catch (Exception ex) { }
             if (status != 0)
                 throw new Exception("Cannot read card");
-            return b;
+            return data;
     }
     public static bool WriteCard(string cardKey, string data)
     {
         int icdev = Mwic_32.ic_usbinit();
         if (icdev <= 0)
             return false;
-        byte[] charArray1 = Mwic_32.hexStrToCharArray(cardKey);
-        IntPtr intptr1 = Marshal.AllocHGlobal(charArray1.Length);
-        Marshal.Copy(charArray1, 0, intptr1, charArray1.Length);
-        byte[] charArray2 = Mwic_32.hexStrToCharArray(data);
-        IntPtr intptr2 = Marshal.AllocHGlobal(charArray2.Length);
-        Marshal.Copy(charArray2, 0, intptr2, charArray2.Length);
+        byte[] keyBytes = Mwic_32.hexStrToCharArray(cardKey);
+        IntPtr keyBuffer = Marshal.AllocHGlobal(keyBytes.Length);
+        Marshal.Copy(keyBytes, 0, keyBuffer, keyBytes.Length);
+        byte[] dataBytes = Mwic_32.hexStrToCharArray(data);
+        IntPtr dataBuffer = Marshal.AllocHGlobal(dataBytes.Length);
+        Marshal.Copy(dataBytes, 0, dataBuffer, dataBytes.Length);
         Mwic_32.ReadCard();
         bool written = false;
         try
         {
-            int  ss = csc_4428(icdev, (short)2, intptr1);
-            int ss1 = Mwic_32.swr_4428(icdev, (short)4, (short)Math.Min(charArray2.Length, 1016), intptr2);
-            written = ss == 0 && ss1 == 0;
+            int checkStatus = csc_4428(icdev, 2, keyBuffer);
+            int writeStatus = Mwic_32.swr_4428(icdev, 4, (short)Math.Min(dataBytes.Length, 1016), dataBuffer);
+            written = checkStatus == 0 && writeStatus == 0;
             
         }
         catch (Exception ex) { Console.WriteLine(ex.Message); }
-        finally { Mwic_32.ic_exit(icdev); Marshal.FreeHGlobal(intptr1); Marshal.FreeHGlobal(intptr2); }
+        finally { Mwic_32.ic_exit(icdev); Marshal.FreeHGlobal(keyBuffer); Marshal.FreeHGlobal(dataBuffer); }
         return written;
     }
     public static string hexStrToStr(string s)
@@ -95,7 +95,6 @@ namespace NORLABEX
             }
             catch (Exception ex) { Console.WriteLine(ex.StackTrace); }
         }
-        Encoding.ASCII.GetChars(numArray);
         return str;
     }
     public static byte[] hexStrToCharArray(string s)
@@ -103,8 +102,7 @@ namespace NORLABEX
         byte[] array = new byte[s.Length / 2];
         for (int i = 0; i < s.Length / 2; i++)
         {
-            string temp = s.Substring(i * 2, 2);
-            array[i] = Convert.ToByte(temp, 16);
+            array[i] = Convert.ToByte(s.Substring(i * 2, 2), 16);
         }
         return array;
     }

@@ -45,9 +45,9 @@ namespace NORLABEX
             DES.Mode = CipherMode.ECB;
             DES.Padding = PaddingMode.None;
 
-            ICryptoTransform DESEncrypt = DES.CreateDecryptor();
+            ICryptoTransform DESDecrypt = DES.CreateDecryptor();
 
-            return DESEncrypt.TransformFinalBlock(src, 0, 8);
+            return DESDecrypt.TransformFinalBlock(src, 0, 8);
         }
 
         public static byte[] DESEncode(byte[] key, byte[] str)
@@ -59,9 +59,9 @@ namespace NORLABEX
             Type t = System.Type.GetType("System.Security.Cryptography.CryptoAPITransformMode");
             FieldInfo encrypt = t.GetField("Encrypt", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             object encryptValue = encrypt.GetValue(t);
-            MethodInfo method2 = DESProvider.GetType().GetMethod("_NewEncryptor", BindingFlags.NonPublic | BindingFlags.Instance);
-            ICryptoTransform DESEncrypt2 = (ICryptoTransform)method2.Invoke(DESProvider, new object[] { key, CipherMode.ECB, null, 0, encryptValue});
-            return DESEncrypt2.TransformFinalBlock(str, 0, str.Length);
+            MethodInfo newEncryptor = DESProvider.GetType().GetMethod("_NewEncryptor", BindingFlags.NonPublic | BindingFlags.Instance);
+            ICryptoTransform DESEncrypt = (ICryptoTransform)newEncryptor.Invoke(DESProvider, new object[] { key, CipherMode.ECB, null, 0, encryptValue});
+            return DESEncrypt.TransformFinalBlock(str, 0, str.Length);
         }
 
         //解密数据
@@ -74,9 +74,9 @@ namespace NORLABEX
             Type t = System.Type.GetType("System.Security.Cryptography.CryptoAPITransformMode");
             FieldInfo decrypt = t.GetField("Decrypt", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             object decryptValue = decrypt.GetValue(t);
-            MethodInfo method2 = DESProvider.GetType().GetMethod("_NewEncryptor", BindingFlags.NonPublic | BindingFlags.Instance);
-            ICryptoTransform DESEncrypt2 = (ICryptoTransform)method2.Invoke(DESProvider, new object[] { key, CipherMode.ECB, null, 0, decryptValue });
-            return DESEncrypt2.TransformFinalBlock(str, 0, str.Length);
+            MethodInfo newEncryptor = DESProvider.GetType().GetMethod("_NewEncryptor", BindingFlags.NonPublic | BindingFlags.Instance);
+            ICryptoTransform DESDecrypt = (ICryptoTransform)newEncryptor.Invoke(DESProvider, new object[] { key, CipherMode.ECB, null, 0, decryptValue });
+            return DESDecrypt.TransformFinalBlock(str, 0, str.Length);
         }
 
     }
